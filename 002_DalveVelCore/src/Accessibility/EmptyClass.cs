@@ -1,0 +1,14 @@
+namespace DalveVel.Core.Accessibility
+{
+    /// <summary>
+    /// Has no members and nothing here uses it.
+    /// </summary>
+    public class EmptyClass
+    {
+        public EmptyClass()
+        {
+        }
+    }
+
+
+}

@@ -1,0 +1,13 @@
+using System.Threading.Tasks;
+
+namespace DalveVel.Core.Commands
+{
+    /// <summary>
+    /// One reminder pop-up. Callers check CanExecute before ExecuteAsync.
+    /// </summary>
+    public interface IBaseCycleWheelCommand
+	{
+        Task ExecuteAsync(CycleWheelViewModel parameter);
+        bool CanExecute(CycleWheelViewModel parameter);
+	}
+}

@@ -1,0 +1,7 @@
+namespace DalveVel.Core.Helpers
+{
+    public interface IMenuStrategy : INavigationStrategy
+    {
+        bool CanExecute { get; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Threading.Tasks;
+using DalveVel.Core.ViewModels.Home;
+using MvvmCross.Navigation;
+
+namespace DalveVel.Core.Helpers.NavigationStrategies.Menu
+{
+    /// <summary>
+    /// Opens the same results screen as the calendar and today items; no parameter tells them
+    /// apart.
+    /// </summary>
+    public class CompareResultsMenuStrategy : MenuStrategy
+    {
+        public CompareResultsMenuStrategy(IMvxNavigationService navigationService) : base(navigationService)
+        {
+        }
+
+        protected override async Task ExecuteTask()
+        {
+            await NavigationService.Navigate<MyResultsViewModel>();
+        }
+    }
+}

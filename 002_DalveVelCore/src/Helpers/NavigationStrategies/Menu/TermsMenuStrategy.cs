@@ -1,0 +1,23 @@
+using System;
+using System.Threading.Tasks;
+using DalveVel.Core.ViewModels.Menu;
+using MvvmCross.Navigation;
+
+namespace DalveVel.Core.Helpers.NavigationStrategies.Menu
+{
+    /// <summary>
+    /// Opens the terms screen with no parameters and no precondition, so CanExecute is left to the
+    /// base class.
+    /// </summary>
+    public class TermsMenuStrategy : MenuStrategy
+    {
+        public TermsMenuStrategy(IMvxNavigationService navigationService) : base(navigationService)
+        {
+        }
+
+        protected override async Task ExecuteTask()
+        {
+            await NavigationService.Navigate<MenuTermsViewModel>();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace DalveVel.Core.Models
+{
+    public enum DeviceEnum
+    {
+        IOS = 0,
+        Android
+    }
+}

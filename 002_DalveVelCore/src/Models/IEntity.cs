@@ -1,0 +1,7 @@
+namespace DalveVel.Core.Models
+{
+    public interface IEntity
+    {
+        int Id { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using DalveVel.Core.Helpers;
+using MvvmCross;
+using MvvmCross.ViewModels;
+using DalveVel.Core.ViewModels;
+using DalveVel.Core.Services.Bluetooth;
+using DalveVel.Core.ViewModels.Parameters;
+
+namespace DalveVel.Core.Models
+{
+    public enum ProfileSetupStatusEnum
+    {
+        Undefined = 0,
+        Ok,
+        LastPeriod,
+        CycleLength
+    }
+}

@@ -1,0 +1,16 @@
+using DalveVel.Core.Helpers;
+using MvvmCross;
+using MvvmCross.ViewModels;
+using DalveVel.Core.ViewModels;
+using DalveVel.Core.Services.Bluetooth;
+using DalveVel.Core.ViewModels.Parameters;
+
+namespace DalveVel.Core.Models
+{
+    public enum SymptomRecordPregnancyTypesEnum
+    {
+        None = 0,
+        Positive,
+        Negative,
+    }
+}

@@ -1,0 +1,18 @@
+using DalveVel.Core.Helpers;
+using MvvmCross;
+using MvvmCross.ViewModels;
+using DalveVel.Core.ViewModels;
+using DalveVel.Core.Services.Bluetooth;
+using DalveVel.Core.ViewModels.Parameters;
+
+namespace DalveVel.Core.Models
+{
+    public enum TestErrorEnum
+    {
+        CorruptedErrorResult = -3,
+        None = 0,
+        ErrorB,
+        ErrorC,
+        ParseError
+    }
+}

@@ -1,0 +1,9 @@
+namespace DalveVel.Core.Models
+{
+    public enum VisualStateEnum
+    {
+        Neutral = 0,
+        Correct,
+        Wrong
+	}
+}

@@ -1,0 +1,8 @@
+namespace DalveVel.Core.Mvvm
+{
+    public enum BindingDescriptionTypeEnum
+    {
+        Source = 0,
+        Destination
+    }
+}

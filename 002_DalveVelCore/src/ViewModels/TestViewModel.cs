@@ -1,0 +1,11 @@
+using DalveVel.Core.Mvvm;
+
+namespace DalveVel.Core.ViewModels
+{
+    public class TestViewModel : BaseViewModel
+    {
+        public TestViewModel()
+        {
+        }
+    }
+}
