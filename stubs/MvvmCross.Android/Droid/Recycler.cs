@@ -102,7 +102,7 @@ namespace MvvmCross.Droid.Support.V7.Controls
 
         public override int GetItemViewType(int position) => ItemTemplateSelector.GetItemViewType(GetItem(position));
 
-        public override ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+        public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var itemBindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
             return new MvxRecyclerViewHolder(InflateViewForHolder(parent, viewType, itemBindingContext), itemBindingContext) { Click = ItemClick };
@@ -111,7 +111,7 @@ namespace MvvmCross.Droid.Support.V7.Controls
         protected virtual View InflateViewForHolder(ViewGroup parent, int viewType, IMvxAndroidBindingContext bindingContext)
             => bindingContext.BindingInflate(ItemTemplateSelector.GetItemLayoutId(viewType), parent, false);
 
-        public override void OnBindViewHolder(ViewHolder holder, int position) => ((IMvxRecyclerViewHolder)holder).DataContext = GetItem(position);
+        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position) => ((IMvxRecyclerViewHolder)holder).DataContext = GetItem(position);
 
         public void ClearAllBindings() => BindingContext.ClearAllBindings();
     }

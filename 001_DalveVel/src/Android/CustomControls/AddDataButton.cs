@@ -4,7 +4,6 @@ using Android.Runtime;
 using Android.Widget;
 using DalveVel.Android.CustomControls;
 using DalveVel.Android.Helpers;
-using DalveVel.Android.Themes;
 using Java.Lang;
 using System;
 

@@ -5,7 +5,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using DalveVel.Core.Localisation;
-using DalveVel.Core.Services.Session;
 using DalveVel.Core.ViewModels;
 using DalveVel.Core.ViewModels.Home;
 using DalveVel.Android.Helpers;

@@ -7,9 +7,7 @@ using Android.Views.Animations;
 using Android.Widget;
 using AndroidX.Core.Content;
 using DalveVel.Core.Localisation;
-using DalveVel.Core.ViewModels.Dialog;
 using DalveVel.Android.Helpers;
-using Plugin.LocalNotification.EventArgs;
 using Xamarin.Essentials;
 
 namespace DalveVel.Android.CustomControls

@@ -4,9 +4,9 @@ using System;
 
 namespace DalveVel.Android.Helpers
 {
-    public class AndroidConverters
+    public static class AndroidConverters
     {
-        public static double DpToPx(int dp, Context context)
+        public static double DpToPx(this int dp, Context context)
         {
             var scaleF = context.Resources.DisplayMetrics.Density;
 

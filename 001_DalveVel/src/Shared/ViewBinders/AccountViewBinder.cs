@@ -5,7 +5,6 @@ using Android.Util;
 using Android.Views;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
-using DalveVel.Core.Mvvm.Controls;
 using DalveVel.Core.ViewModels;
 using DalveVel.Core.ViewModels.Base;
 

@@ -1,5 +1,4 @@
 using Android.Widget;
-using DalveVel.Android.Resources;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.ViewModels.Profile;
 using AltaTra.Connect.Core.Helpers;

@@ -1,8 +1,6 @@
 using Android.Content.Res;
 using Android.Widget;
-using DalveVel.Android.Resources;
 using DalveVel.Core.Mvvm;
-using DalveVel.Core.Resources;
 using DalveVel.Core.Styling;
 using DalveVel.Core.ViewModels.Base;
 using AltaTra.Connect.Core.Helpers;

@@ -1,5 +1,4 @@
 using Android.Widget;
-using DalveVel.Core.Mvm;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
 using DalveVel.Core.ViewModels;

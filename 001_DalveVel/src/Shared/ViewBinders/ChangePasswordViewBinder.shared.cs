@@ -1,7 +1,6 @@
 using Android.Animation;
 using Android.Views.Animations;
 using Android.Widget;
-using DalveVel.Android.Fragments.Home.MyResults;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
 using DalveVel.Core.Styling;
@@ -13,7 +12,6 @@ using MvvmCross.Bindings.BindingContext;
 using DalveVel.Shared.CustomControls;
 using AltaTra.Connect.Core.Helpers;
 using DalveVel.Core.CustomControls.PasswordStrength;
-using DalveVel.Core.ViewModels.SystemHealthCheck;
 using DalveVel.Android.Helpers;
 using Android.Util;
 

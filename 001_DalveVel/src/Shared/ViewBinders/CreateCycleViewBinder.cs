@@ -1,7 +1,6 @@
 using Android.Views;
 using Android.Widget;
 using DalveVel.Core.Helpers;
-using DalveVel.Core.Mvm;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
 using DalveVel.Core.Styling;

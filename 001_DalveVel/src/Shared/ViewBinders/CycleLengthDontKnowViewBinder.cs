@@ -1,9 +1,7 @@
 using Android.Content;
 using Android.Content.Res;
 using Android.Widget;
-using DalveVel.Android.Resources;
 using DalveVel.Core.Mvvm;
-using DalveVel.Core.Resources;
 using DalveVel.Core.Styling;
 using DalveVel.Core.ViewModels.Profile;
 using AltaTra.Connect.Core.Helpers;

@@ -1,4 +1,3 @@
-using DalveVel.Core.Mvm;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.ViewModels.Profile;
 using AltaTra.Connect.Core.Helpers;

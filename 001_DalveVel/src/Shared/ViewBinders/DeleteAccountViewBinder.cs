@@ -1,6 +1,5 @@
 using Android.Widget;
 using DalveVel.Core.Helpers;
-using DalveVel.Core.Mvm;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
 using DalveVel.Core.ViewModels.Menu;

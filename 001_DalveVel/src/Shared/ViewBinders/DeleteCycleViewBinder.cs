@@ -1,5 +1,4 @@
 using DalveVel.Core.Helpers;
-using DalveVel.Core.Mvm;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.ViewModels.Home;
 using AltaTra.Connect.Core.Helpers;

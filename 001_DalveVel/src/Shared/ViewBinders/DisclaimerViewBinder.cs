@@ -1,8 +1,6 @@
 using Android.Content.Res;
 using Android.Widget;
-using DalveVel.Android.Resources;
 using DalveVel.Core.Mvvm;
-using DalveVel.Core.Resources;
 using DalveVel.Core.Services;
 using DalveVel.Core.Styling;
 using AltaTra.Connect.Core.Helpers;

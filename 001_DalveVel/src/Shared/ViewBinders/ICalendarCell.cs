@@ -7,7 +7,7 @@ namespace DalveVel.Shared.ViewBinders
     /// </summary>
     public interface ICalendarCell : ICommon
     {
-        Android.Widget.TextView DayLabel { get; }
+        global::Android.Widget.TextView DayLabel { get; }
         string ImageUrl { get; }
         /// <summary>
         /// Marks days later than today.

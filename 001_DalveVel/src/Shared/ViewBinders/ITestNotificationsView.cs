@@ -31,5 +31,9 @@ namespace DalveVel.Shared.ViewBinders
         LinearLayout DayBeforeMessageLayout { get; }
         TextView DayBeforeRemainingCharacters { get; }
         TextView DayRemainingCharacters { get; }
+        bool DayIsOn { get; set; }
+        bool DayShowTime { get; set; }
+        bool DayBeforeIsOn { get; set; }
+        bool DayBeforeShowTime { get; set; }
     }
 }

@@ -2,7 +2,6 @@ using Android.Widget;
 using DalveVel.Core.Models;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
-using DalveVel.Core.Mvvm.Controls;
 using AltaTra.Connect.Core.Helpers;
 
 namespace DalveVel.Shared.ViewBinders

@@ -1,9 +1,7 @@
 using System.Drawing;
 using Android.Widget;
-using DalveVel.Android.Resources;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
-using DalveVel.Core.Resources;
 using DalveVel.Core.Styling;
 using DalveVel.Core.ViewModels.Profile;
 using AltaTra.Connect.Core.Helpers;

@@ -2,7 +2,6 @@ using System;
 using Android.Widget;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
-using DalveVel.Core.Mvvm.Controls;
 using DalveVel.Core.ViewModels;
 using AltaTra.Connect.Core.Helpers;
 using DalveVel.Shared.Converters;

@@ -1,7 +1,6 @@
 using Android.Widget;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
-using DalveVel.Core.Mvvm.Controls;
 using AltaTra.Connect.Core.Helpers;
 
 namespace DalveVel.Shared.ViewBinders

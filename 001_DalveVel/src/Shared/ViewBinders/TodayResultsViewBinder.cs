@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Content.Res;
 using Android.Widget;
 using DalveVel.Core.Mvvm;
-using DalveVel.Core.Resources;
 using DalveVel.Core.Styling;
 using DalveVel.Core.ViewModels.Home;
 using DalveVel.Shared.Converters;

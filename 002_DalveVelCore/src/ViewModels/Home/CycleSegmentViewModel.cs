@@ -31,7 +31,7 @@ namespace DalveVel.Core.ViewModels.Home
 
 		public Color DayColor => GetSegmentColorForDay();
 		
-		public (Color start, Color end) ColorsForSegment()
+		public (Color Background, Color Border) ColorsForSegment()
 		{
 			// Despite its name, this is true for days with no data at all or an error result;
 			// those get a white to light-blue gradient.

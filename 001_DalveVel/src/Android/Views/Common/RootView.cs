@@ -3,7 +3,6 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using Android.OS;
-using MvvmCross.DroidX.RecyclerView;
 using DalveVel.Android.Mvvm;
 using Google.Android.Material.Navigation;
 using AndroidX.AppCompat.Widget;

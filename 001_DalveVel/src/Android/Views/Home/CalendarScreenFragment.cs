@@ -25,7 +25,6 @@ using DalveVel.Core.Helpers;
 using DalveVel.Core.Mvvm;
 using DalveVel.Android.Views.Common;
 using DalveVel.Android.Views.Profile;
-using DalveVel.Android.Views.Profile.RecyclerView;
 using Com.Google.Android.Flexbox;
 
 namespace DalveVel.Android.Views.Home

@@ -8,7 +8,6 @@ using DalveVel.Core.Models;
 using DalveVel.Core.ViewModels.Base;
 using MvvmCross.Binding;
 using MvvmCross.Binding.Attributes;
-using MvvmCross.Droid.Support.V7.Binding;
 using MvvmCross.Droid.Support.V7.Controls;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Plugin.Messenger;

@@ -103,6 +103,10 @@ namespace DalveVel.Android.Views.Menu
         public Toolbar Toolbar => FindViewById<Toolbar>(Resource.Id.toolbar);
 
         public object BinderInstance { get; set; }
+        public bool DayIsOn { get; set; }
+        public bool DayShowTime { get; set; }
+        public bool DayBeforeIsOn { get; set; }
+        public bool DayBeforeShowTime { get; set; }
 
         string ICommonView.Title { get => base.Title; set => base.Title = value; }
     }

@@ -10,7 +10,6 @@ using DalveVel.Core.Models;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Localisation;
 using DalveVel.Core.Services;
-using DalveVel.Core.Utils;
 using DalveVel.Core.ViewModels;
 using DalveVel.Core.ViewModels.Base;
 using DalveVel.Core.ViewModels.Profile;

@@ -3,13 +3,10 @@ using DalveVel.Core.Mvvm.Interfaces;
 using DalveVel.Core.ViewModels.Profile;
 using DalveVel.Shared.ViewBinders;
 using DalveVel.Android.Mvvm;
-using DalveVel.Android.Utilities;
 using Android.Views;
 using Android.OS;
 using Android.Runtime;
 using DalveVel.Core.Mvvm;
-using DalveVel.Core.ViewModels.CommonDialogs;
-using DalveVel.Android.Views.CommonDialogs;
 
 namespace DalveVel.Android.Views.Profile
 {

@@ -5,7 +5,6 @@ using DalveVel.Core.Mvvm.Interfaces;
 using DalveVel.Core.ViewModels.Profile;
 using DalveVel.Shared.ViewBinders;
 using DalveVel.Android.Mvvm;
-using DalveVel.Android.Utilities;
 using Android.Views;
 using DalveVel.Core.Mvvm;
 

@@ -3,10 +3,8 @@ using Android.Runtime;
 using DalveVel.Core.ViewModels.Profile;
 using DalveVel.Shared.ViewBinders;
 using DalveVel.Android.Mvvm;
-using DalveVel.Android.Utilities;
 using Android.Views;
 using DalveVel.Core.Mvvm;
-using DalveVel.Android.Views.CommonDialogs;
 
 namespace DalveVel.Android.Views.Profile
 {

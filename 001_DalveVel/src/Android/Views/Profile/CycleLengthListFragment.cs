@@ -3,7 +3,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using DalveVel.Core.ViewModels.Profile;
-using DalveVel.Android.Views.CommonDialogs;
 using MvvmCross.Presenters.Attributes;
 using AndroidX.Fragment.App;
 using DalveVel.Core.Localisation;

@@ -7,8 +7,6 @@ using DalveVel.Core.Mvvm;
 using DalveVel.Core.ServiceKit;
 using DalveVel.Core.ViewModels;
 using DalveVel.Core.ViewModels.Welcome;
-using DalveVel.Shared.Bluetooth;
-using DalveVel.Shared.Forms;
 using DalveVel.Shared.ViewBinders;
 using MvvmCross;
 using MvvmCross.ViewModels;

@@ -6,7 +6,6 @@ using DalveVel.Core.ViewModels;
 using Android.Graphics;
 using DalveVel.Core.Mvvm;
 using DalveVel.Shared.ViewBinders;
-using DalveVel.Core.Constants;
 
 namespace DalveVel.Android.Views.Welcome
 {
