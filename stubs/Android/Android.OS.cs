@@ -223,14 +223,6 @@ namespace Android.Util
             HeightPixels = other.HeightPixels; ScaledDensity = other.ScaledDensity;
         }
     }
-
-    public static class Log
-    {
-        public static int Debug(string tag, string msg) { Console.WriteLine($"D/{tag}: {msg}"); return 0; }
-        public static int Info(string tag, string msg) { Console.WriteLine($"I/{tag}: {msg}"); return 0; }
-        public static int Warn(string tag, string msg) { Console.WriteLine($"W/{tag}: {msg}"); return 0; }
-        public static int Error(string tag, string msg) { Console.WriteLine($"E/{tag}: {msg}"); return 0; }
-    }
 }
 
 namespace Android.OS

@@ -259,6 +259,8 @@ namespace AndroidX.ViewPager.Widget
             ShowCurrent();
         }
 
+        internal override void OnChildAdded(View child) { if (_adapter != null) ShowCurrent(); }
+
         void ShowCurrent()
         {
             if (_current >= _items.Count) return;
@@ -277,10 +279,6 @@ namespace AndroidX.ViewPager.Widget
                     _items.RemoveAt(i);
                 }
             _adapter.FinishUpdate(this);
-            if (_items.Count < _adapter.Count && _items.Count > 0 && _items.Count != _adapter.Count)
-            {
-                // Pages kept must stay at their position: rebuild from the first missing one.
-            }
             Populate();
             AdapterChanged?.Invoke();
         }

@@ -70,7 +70,14 @@ namespace Android.Views
                 if (name == "include")
                 {
                     var layout = (string)element.Attribute("layout") ?? throw new InvalidOperationException("<include> without layout");
-                    var included = Inflate(table.Id("layout", layout.Substring(layout.IndexOf('/') + 1)), parent, false);
+                    var layoutId = table.Id("layout", layout.Substring(layout.IndexOf('/') + 1));
+                    var includedRoot = XDocument.Load(table.LayoutPath(layoutId)).Root;
+                    if (includedRoot.Name.LocalName == "merge")
+                    {
+                        InflateChildren(includedRoot, parent, table);
+                        continue;
+                    }
+                    var included = Inflate(layoutId, parent, false);
                     var id = (string)element.Attribute(AndroidNs + "id");
                     if (id != null) included.Id = ParseId(id, table);
                     var visibility = (string)element.Attribute(AndroidNs + "visibility");

@@ -162,8 +162,8 @@ namespace Android.Content.Res
         public string Text(string value)
         {
             if (value != null && value.StartsWith("@string/", StringComparison.Ordinal))
-                return _strings.TryGetValue(value.Substring(8), out var s) ? s : throw new InvalidOperationException($"String {value} is not in values/");
-            return value?.Replace("\\n", "\n").Replace("\\'", "'");
+                value = _strings.TryGetValue(value.Substring(8), out var s) ? s : throw new InvalidOperationException($"String {value} is not in values/");
+            return value?.Replace("\\n", "\n").Replace("\\'", "'").Replace("\\\"", "\"");
         }
 
         /// <summary>A dimension attribute value in pixels: match_parent (-1), wrap_content (-2), Ndp, Nsp, Npx.</summary>
