@@ -32,11 +32,17 @@ namespace Android.App
         protected Activity(IntPtr javaReference, JniHandleOwnership transfer) : base(Application.Context) { }
 
         public Intent Intent { get; set; }
-        public string Title { get; set; }
+        string _title;
+        public string Title
+        {
+            get => _title;
+            set { _title = value; ApplyTitle(value); }
+        }
+        internal virtual void ApplyTitle(string title) { }
         public Window Window => _window ??= new Window(this);
         public ActionBar ActionBar => _actionBar;
         public View CurrentFocus => Window.CurrentFocus;
-        public LayoutInflater LayoutInflater => _inflater ??= new LayoutInflater(this);
+        public LayoutInflater LayoutInflater => _inflater ??= LayoutInflater.From(this);
         public bool IsFinishing { get; internal set; }
         public bool IsDestroyed { get; internal set; }
         public Activity CallingActivity { get; internal set; }

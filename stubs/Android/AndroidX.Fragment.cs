@@ -27,7 +27,7 @@ namespace AndroidX.Fragment.App
         public Context Context => Activity;
         public Resources Resources => (Context ?? Application.Context).Resources;
         public View View { get; internal set; }
-        public LayoutInflater LayoutInflater => new LayoutInflater(Activity);
+        public LayoutInflater LayoutInflater => LayoutInflater.From(Activity);
         public FragmentManager FragmentManager { get; internal set; }
         public FragmentManager ParentFragmentManager => FragmentManager;
         public int Id { get; internal set; }

@@ -18,16 +18,18 @@ namespace AndroidX.AppCompat.App
 {
     public class ActionBar : Java.Lang.Object
     {
+        internal ActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) { Toolbar = toolbar; }
+        internal AndroidX.AppCompat.Widget.Toolbar Toolbar { get; }
         public bool DisplayHomeAsUpEnabled { get; private set; }
         public int HomeAsUpIndicator { get; private set; }
         public string HomeActionContentDescription { get; private set; }
-        public string Title { get; set; }
-        public bool IsShowing { get; private set; } = true;
+        public string Title { get => Toolbar.Title; set => Toolbar.Title = value; }
+        public bool IsShowing => Toolbar.Visibility == ViewStates.Visible;
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUpEnabled = showHomeAsUp;
         public void SetHomeAsUpIndicator(int resId) => HomeAsUpIndicator = resId;
         public void SetHomeActionContentDescription(string description) => HomeActionContentDescription = description;
-        public void Hide() => IsShowing = false;
-        public void Show() => IsShowing = true;
+        public void Hide() => Toolbar.Visibility = ViewStates.Gone;
+        public void Show() => Toolbar.Visibility = ViewStates.Visible;
     }
 
     public class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
@@ -42,8 +44,16 @@ namespace AndroidX.AppCompat.App
 
         public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar)
         {
-            SupportActionBar = toolbar == null ? null : new ActionBar { Title = toolbar.Title ?? Title };
-            if (toolbar != null) toolbar.Host = this;
+            SupportActionBar = toolbar == null ? null : new ActionBar(toolbar);
+            if (toolbar == null) return;
+            toolbar.Host = this;
+            if (Title != null) toolbar.Title = Title;
+        }
+
+        /// <summary>The activity's title shows in its support action bar's toolbar.</summary>
+        internal override void ApplyTitle(string title)
+        {
+            if (SupportActionBar != null) SupportActionBar.Title = title;
         }
 
         public virtual bool OnSupportNavigateUp() => false;

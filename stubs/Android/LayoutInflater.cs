@@ -10,6 +10,9 @@
 //  * Attributes applied: id ("@+id/name" -> Resource.Id.name, unknown fails), layout_width/height, text, hint, visibility,
 //    enabled, checked, orientation, tag, contentDescription, src, background, textColor. Then ViewInflated is raised with the
 //    view and its attributes (MvvmCross's binding inflater reads its own attributes there).
+//  * LayoutInflater.From(context), Activity.LayoutInflater, Fragment.LayoutInflater and View.Inflate all take the inflater from
+//    context.GetSystemService(Context.LayoutInflaterService): a context (activity) that overrides GetSystemService to hand out its
+//    own inflater (with a ViewInflated handler, or a subclass) gets it used for every layout inflated in it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +40,8 @@ namespace Android.Views
         /// <summary>Raised for each view made from a layout element, after its attributes are applied and before it joins its parent.</summary>
         public event EventHandler<ViewInflatedEventArgs> ViewInflated;
 
-        public static LayoutInflater From(Context context) => new LayoutInflater(context);
+        /// <summary>As Android: the context's layout_inflater service, so a context may hand out its own inflater.</summary>
+        public static LayoutInflater From(Context context) => (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
 
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 

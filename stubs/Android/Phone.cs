@@ -71,6 +71,7 @@ namespace Android.App
             {
                 var activity = (Activity)Activator.CreateInstance(intent.Component);
                 activity.Intent = intent;
+                activity.Title = intent.Component.GetCustomAttribute<ActivityAttribute>()?.Label;
                 activity.RequestCode = requestCode;
                 activity.CallingActivity = requestCode >= 0 ? from as Activity : null;
                 var previous = TopActivity;
