@@ -18,7 +18,7 @@ namespace DalveVel.Core.Services
         /// </summary>
         private readonly HttpClient _httpClient = new HttpClient {Timeout = TimeSpan.FromSeconds(TimeOutInSeconds)};
         private const int TimeOutInSeconds = 2;
-        private const string ApiUrl = "https://api.pwnedpasswords.com/range/";
+        private readonly string ApiUrl = System.Environment.GetEnvironmentVariable("DALVEVEL_SERVER_URL") is string server && server != "" ? server.TrimEnd('/') + "/range/" : "https://api.pwnedpasswords.com/range/";
         private readonly IReadOnlyDictionary<string, int> _emptyDictionary = new Dictionary<string, int>();
 
         public async Task<bool> HasPasswordBeenCompromised(string password)

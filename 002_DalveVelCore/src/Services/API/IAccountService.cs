@@ -307,6 +307,44 @@ namespace DalveVel.Core.Services.API
             }
         }
 
+        public async Task<ApiResponse> IsAccountVerified(Guid userId)
+        {
+            await Task.Delay(3000).ConfigureAwait(false);
+
+            return new ApiResponse()
+            {
+                Status = new ApiStatusEmailVerified()
+            };
+        }
+
+        public async Task<ApiResponse> DeleteAccountAsync(string email, string password)
+        {
+            await Task.Delay(3000).ConfigureAwait(false);
+
+            if (email == "locked.user@test.example")
+            {
+                return new ApiResponse()
+                {
+                    Status = new ApiAccountLocked()
+                };
+            }
+            else if (email == "taken.user@test.example")
+            {
+                return new ApiResponse()
+                {
+                    Status = new ApiStatusError(),
+                    ErrorMessage = "Server Error"
+                };
+            }
+            else
+            {
+                return new ApiResponse()
+                {
+                    Status = new ApiStatusOk()
+                };
+            }
+        }
+
         public async Task<ApiResponse> SendUpdatePasswordAsync(string email, string newPassword, string oldPassword)
         {
             await Task.Delay(3000).ConfigureAwait(false);

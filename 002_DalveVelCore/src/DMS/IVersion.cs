@@ -1,0 +1,9 @@
+namespace DMS
+{
+    /// <summary>
+    /// Version operations (none is called by the app).
+    /// </summary>
+    public partial interface IVersion
+    {
+    }
+}
