@@ -21,7 +21,6 @@ using DalveVel.Core.Messages;
 using XUS;
 using DalveVel.Core.ServiceKit;
 using DalveVel.Core.Services.Bluetooth;
-using DalveVel.Core.Services.Bluetooth.BluetoothDevice;
 using DalveVel.Core.CustomControls.PasswordStrength;
 using DalveVel.Core.Services;
 namespace DalveVel.Core

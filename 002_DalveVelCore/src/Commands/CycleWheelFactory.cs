@@ -6,6 +6,7 @@ using DalveVel.Core.Localisation;
 using DalveVel.Core.Models;
 using DalveVel.Core.Services.Algorithm;
 using DalveVel.Core.Styling;
+using DalveVel.Core.ViewModels.Home;
 
 namespace DalveVel.Core.Commands
 {

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using DalveVel.Core.Services.Algorithm;
 using DalveVel.Core.Models;
+using DalveVel.Core.ViewModels.Home;
 
 namespace DalveVel.Core.Commands
 {

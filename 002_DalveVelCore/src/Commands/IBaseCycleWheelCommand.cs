@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using DalveVel.Core.ViewModels.Home;
 
 namespace DalveVel.Core.Commands
 {

@@ -1,5 +1,6 @@
 using System;
 using DalveVel.Core.Models;
+using DalveVel.Core.ViewModels.Home;
 
 namespace DalveVel.Core.Commands
 {

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using DalveVel.Core.Services.Algorithm;
 using DalveVel.Core.Models;
+using DalveVel.Core.ViewModels.Home;
 
 namespace DalveVel.Core.Commands
 {

@@ -11,6 +11,7 @@ using DalveVel.Core.Services.API;
 using DalveVel.Core.Services.Database.Models;
 using MvvmCross;
 using DalveVel.Core.Helpers;
+using DalveVel.Core.ViewModels.Home;
 
 namespace DalveVel.Core.Commands
 {

@@ -8,6 +8,9 @@ using DalveVel.Core.ViewModels;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using DalveVel.Core.ServiceKit;
+using DalveVel.Core.ViewModels.Home;
+using DalveVel.Core.Services;
+using DalveVel.Core.ViewModels.Settings.TestReminders;
 
 namespace DalveVel.Core.Commands
 {

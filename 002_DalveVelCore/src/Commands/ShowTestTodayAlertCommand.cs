@@ -7,6 +7,7 @@ using DalveVel.Core.ViewModels;
 using MvvmCross.Navigation;
 using DalveVel.Core.ServiceKit;
 using DalveVel.Core.Services;
+using DalveVel.Core.ViewModels.Home;
 
 namespace DalveVel.Core.Commands
 {

@@ -14,6 +14,22 @@ namespace DalveVel.Core.Models
         Circle = 16,
         Bluetooth = 32,
         Reserved = 64,
-        UserSet = 128
+        UserSet = 128,
+        // The six icon positions of the identify screen, top left to bottom right, from the
+        // highest icon bit down; the top two bits are masked when icons are matched.
+        DeviceBook = Book,
+        DeviceStick = Stick,
+        HasPinBottom = Smiley,
+        DeviceNameBottom = Asterisk,
+        HasPinTop = Circle,
+        DeviceNameTop = Bluetooth,
+        NewBeat = Reserved,
+        StealthMode = UserSet,
+        TopLeftMask = DeviceNameTop,
+        TopRightMask = HasPinTop,
+        MiddleLeftMask = DeviceNameBottom,
+        MiddleRightMask = HasPinBottom,
+        BottomLeftMask = DeviceStick,
+        BottomRightMask = DeviceBook
     }
 }

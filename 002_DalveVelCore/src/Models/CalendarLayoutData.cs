@@ -10,6 +10,23 @@ namespace DalveVel.Core.Models
         {
         }
 
+        /// <summary>
+        /// Layout of the month of the given date, in weeks that start on the current culture's
+        /// first day of the week.
+        /// </summary>
+        public CalendarLayoutData(DateTime month) : this(new DateTime(month.Year, month.Month, 1), DateTime.DaysInMonth(month.Year, month.Month),
+            Rows(month), Offset(month), Rows(month) * 7 - Offset(month) - DateTime.DaysInMonth(month.Year, month.Month))
+        {
+        }
+
+        private static int Offset(DateTime month)
+        {
+            var firstDayOfWeek = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek;
+            return ((int)new DateTime(month.Year, month.Month, 1).DayOfWeek - (int)firstDayOfWeek + 7) % 7;
+        }
+
+        private static int Rows(DateTime month) => (Offset(month) + DateTime.DaysInMonth(month.Year, month.Month) + 6) / 7;
+
         public DateTime FirstOfMonth { get { return this.Item1; } }
 
         public int DaysInMonth { get { return this.Item2; } }

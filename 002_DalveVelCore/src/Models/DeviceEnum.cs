@@ -3,6 +3,8 @@ namespace DalveVel.Core.Models
     public enum DeviceEnum
     {
         IOS = 0,
-        Android
+        Android,
+        Analyser,
+        Phone
     }
 }

@@ -15,5 +15,6 @@ namespace DalveVel.Core.Models
         UserDefault,
         CalcAverage,
         CalcShortest,
+        Pattern,
     }
 }

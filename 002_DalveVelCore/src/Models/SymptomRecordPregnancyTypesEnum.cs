@@ -12,5 +12,7 @@ namespace DalveVel.Core.Models
         None = 0,
         Positive,
         Negative,
+        PositiveIndication = Positive,
+        NotPregnant = Negative,
     }
 }

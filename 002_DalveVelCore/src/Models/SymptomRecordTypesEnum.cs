@@ -7,6 +7,11 @@ using DalveVel.Core.ViewModels.Parameters;
 
 namespace DalveVel.Core.Models
 {
+    /// <summary>
+    /// The stored ids are 1-5. DayRecord.IsPeriod counts every value below NoPeriod as a bleed:
+    /// the other bleed kinds sit below Light, the markers above None. The flow buttons' values
+    /// are the flows themselves.
+    /// </summary>
     public enum SymptomRecordTypesEnum
     {
         Light = 1,
@@ -14,5 +19,16 @@ namespace DalveVel.Core.Models
         Heavy,
         Spotting,
         None,
+        NotSet,
+        CycleSetup,
+        Imported = -5,
+        PeriodEnd = -4,
+        PeriodMiddle = -3,
+        PeriodStart = -2,
+        Period = -1,
+        NoPeriod = None,
+        LightPeriod = Light,
+        MediumPeriod = Medium,
+        HeavyPeriod = Heavy,
     }
 }

@@ -12,5 +12,9 @@ namespace DalveVel.Core.Models
         Peak,
         Missed = 0,
         Error = 4,
+        Pregnant,
+        Invalid,
+        ErrorOccured = Error,
+        Empty = None,
     }
 }

@@ -4,6 +4,7 @@ namespace DalveVel.Core.Models
     {
         Neutral = 0,
         Correct,
-        Wrong
+        Wrong,
+        Error = Wrong
 	}
 }

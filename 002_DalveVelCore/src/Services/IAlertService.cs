@@ -9,7 +9,9 @@ namespace DalveVel.Core.Services
     {
         Default = 0,
         Email = 1,
-        Numberpad = 2
+        Numberpad = 2,
+        PhoneNumber = 3,
+        EmailAddress = Email
     }
     public interface IAlertService
     {

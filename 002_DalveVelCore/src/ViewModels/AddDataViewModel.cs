@@ -8,7 +8,6 @@ using System.Timers;
 using DalveVel.Core.Helpers;
 using DalveVel.Core.Localisation;
 using DalveVel.Core.Messages;
-using DalveVel.Core.Messages.Bluetooth;
 using DalveVel.Core.Models;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Services.Algorithm;
@@ -26,6 +25,7 @@ using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.Plugin.Visibility;
 using MvvmCross.ViewModels;
+using DalveVel.Core.ViewModels.Hints;
 
 namespace DalveVel.Core.ViewModels
 {

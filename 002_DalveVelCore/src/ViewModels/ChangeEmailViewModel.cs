@@ -8,7 +8,6 @@ using DalveVel.Core.Services.API;
 using DalveVel.Core.Services.Database.Models;
 using DalveVel.Core.ServiceKit;
 using DalveVel.Core.Styling;
-using DalveVel.Core.UI;
 using DalveVel.Core.ViewModels.Base;
 using DalveVel.Core.ViewModels.Menu;
 using DalveVel.Core.ViewModels.Parameters;

@@ -4,7 +4,6 @@ using DalveVel.Core.Helpers.Validators;
 using DalveVel.Core.Localisation;
 using DalveVel.Core.Messages;
 using DalveVel.Core.Models;
-using DalveVel.Core.ResourcesText;
 using DalveVel.Core.Services;
 using DalveVel.Core.Services.Algorithm;
 using DalveVel.Core.Services.API;

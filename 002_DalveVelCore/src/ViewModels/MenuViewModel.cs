@@ -6,7 +6,6 @@ using DalveVel.Core.Mvvm;
 using DalveVel.Core.ViewModels.Menu;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
-using DalveVel.Core.UI;
 using DalveVel.Core.Services;
 
 namespace DalveVel.Core.ViewModels

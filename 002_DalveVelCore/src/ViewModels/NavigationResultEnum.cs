@@ -9,6 +9,7 @@ namespace DalveVel.Core.ViewModels
     {
         Abort,
         Ok,
-        Cancel
+        Cancel,
+        Invalid
     }
 }

@@ -12,6 +12,7 @@ using DalveVel.Core.Services;
 using DalveVel.Core.Services.API;
 using DalveVel.Core.ViewModels.Menu;
 using DalveVel.Core.ViewModels.Parameters;
+using DalveVel.Core.ViewModels.Disclaimer;
 
 namespace DalveVel.Core.ViewModels
 {

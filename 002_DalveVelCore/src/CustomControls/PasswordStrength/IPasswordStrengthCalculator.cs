@@ -10,7 +10,7 @@ namespace DalveVel.Core.CustomControls.PasswordStrength
         /// </summary>
         Task<bool> IsPasswordBreached(string password);        
 
-        PasswordStrengthEnum GetPasswordStrength(string password, string userEmail);
+        PasswordStrengthEnum GetPasswordStrength(string password, string userEmail = null);
     }
 
     public enum PasswordStrengthEnum

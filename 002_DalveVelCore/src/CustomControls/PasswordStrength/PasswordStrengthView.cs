@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DalveVel.Core.CustomControls.PasswordStrength;
 using DalveVel.Core.Styling;
-using DalveVel.Core.CustomControls.SkiaSharpViews;
 using SkiaSharp;
 using DalveVel.Core.Helpers;
 

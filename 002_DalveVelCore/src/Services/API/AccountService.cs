@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using DalveVel.Core.Localisation;
 using DalveVel.Core.Models;
 using DalveVel.Core.Helpers;
-using DalveVel.Core.Services.Location;
 using MvvmCross;
 
 namespace DalveVel.Core.Services.API

@@ -11,7 +11,9 @@ namespace DalveVel.Core.Services.API
 	{
 		UnhandledError,
 		HandledError,
-		Ok
+		Ok,
+		Success = Ok,
+		Error = UnhandledError
 	}
 
 	public interface IDataSyncService
@@ -19,7 +21,7 @@ namespace DalveVel.Core.Services.API
 		/// <summary>
 		/// silentError controls whether sync failures are shown to the user.
 		/// </summary>
-		Task<DataSyncResult> SyncDataWithCloudAsync(bool silentError);
+		Task<DataSyncResult> SyncDataWithCloudAsync(bool silentError = false);
     /// <summary>
     /// Recomputes day records, from fromDate when it is given.
     /// </summary>

@@ -52,5 +52,15 @@ namespace DalveVel.Core.Services.Algorithm
             public static int EXTENDED_TEST_RANGE = 5;
             public static int AFTER_TEST_RANGE = 6;
         }
+
+        /// <summary>
+        /// Where a cycle length came from; stored in Source with the numbers of InputSourceEnum.
+        /// </summary>
+        public enum CycleSetupSources
+        {
+            USER = 1,
+            AVERAGE_OF_LAST_6 = 4,
+            SHORTEST_OF_LAST_6_WITH_VARIANCE = 5
+        }
     }
 }

@@ -5,7 +5,6 @@ using DalveVel.Core.Models;
 using DalveVel.Core.ServiceKit;
 using DalveVel.Core.Services.Algorithm;
 using DalveVel.Core.Services.Database;
-using DalveVel.Core.Services.Messages;
 using MvvmCross.IoC;
 using MvvmCross.Plugin.Messenger;
 using Plugin.Connectivity.Abstractions;

@@ -1,7 +1,6 @@
 using DalveVel.Core.Helpers;
 using DalveVel.Core.Models;
 using DalveVel.Core.Mvvm;
-using DalveVel.Core.Mvvm.TabBar;
 using DalveVel.Core.ServiceKit;
 
 namespace DalveVel.Core.ViewModels.Db

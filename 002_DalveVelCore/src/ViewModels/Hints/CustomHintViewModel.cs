@@ -4,7 +4,6 @@ using DalveVel.Core.ViewModels.Profile;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using MvvmCross.Navigation;
-using DalveVel.Core.ViewModels.Results;
 using DalveVel.Core.Services;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Helpers;

@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
+using DalveVel.Core.ViewModels.Hints;
 namespace DalveVel.Core.ViewModels.Home
 {
     public class CalendarResultsViewModel : BaseCalendarResultsViewModel, IMvxViewModel

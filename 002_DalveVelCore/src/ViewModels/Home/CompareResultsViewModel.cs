@@ -19,6 +19,7 @@ using DalveVel.Core.Commands;
 using MvvmCross.Plugin.Messenger;
 using DalveVel.Core.Services.Bluetooth;
 using DalveVel.Core.Services.API;
+using DalveVel.Core.ViewModels.Hints;
 
 namespace DalveVel.Core.ViewModels.Home
 {

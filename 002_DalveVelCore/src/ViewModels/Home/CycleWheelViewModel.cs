@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading.Tasks;
 using DalveVel.Core.Helpers;
 using DalveVel.Core.Localisation;
-using DalveVel.Core.Navigation;
 using DalveVel.Core.Services;
 using DalveVel.Core.Styling;
 using MvvmCross;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DalveVel.Core.Diagnostics;
 using DalveVel.Core.Helpers;
 using DalveVel.Core.Messages;
 using DalveVel.Core.Mvvm;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DalveVel.Core.Diagnostics;
 using DalveVel.Core.Messages;
 using MvvmCross.Commands;
 using MvvmCross.Logging;

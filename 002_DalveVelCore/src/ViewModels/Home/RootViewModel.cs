@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using DalveVel.Core.Diagnostics;
 using DalveVel.Core.Messages;
 using DalveVel.Core.Models;
 using DalveVel.Core.Mvvm;

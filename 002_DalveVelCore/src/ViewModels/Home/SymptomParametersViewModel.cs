@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using DalveVel.Core.Diagnostics;
 using DalveVel.Core.Messages;
 using DalveVel.Core.Models;
 using DalveVel.Core.Mvvm;

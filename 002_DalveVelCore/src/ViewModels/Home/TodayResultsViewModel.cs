@@ -13,7 +13,6 @@ using DalveVel.Core.Messages;
 using static DalveVel.Core.Localisation.CoreText;
 using DalveVel.Core.Commands;
 using DalveVel.Core.Services.Notifications;
-using DalveVel.Core.Errors;
 using DalveVel.Core.Services.Bluetooth;
 
 namespace DalveVel.Core.ViewModels.Home

@@ -11,6 +11,7 @@ using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
+using DalveVel.Core.ServiceKit;
 
 namespace DalveVel.Core.ViewModels.Menu
 {

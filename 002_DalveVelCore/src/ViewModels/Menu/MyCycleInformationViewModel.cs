@@ -3,8 +3,6 @@ using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
-using DalveVel.Core.CrossCutting;
-using DalveVel.Core.Extensions;
 using DalveVel.Core.Helpers;
 using DalveVel.Core.Localisation;
 using DalveVel.Core.Messages;
@@ -115,7 +113,7 @@ namespace DalveVel.Core.ViewModels.Menu
             }
             // With several active cycles or none, a phone returns to the main menu and selects tab
             // index 1. Other devices open the add-data screen.
-            if (App.DeviceType == DeviceType.Phone)
+            if (App.DeviceType == DeviceEnum.Phone)
             {
                 if (NavigationService is ICustomNavigationService customNavigationService)
                 {

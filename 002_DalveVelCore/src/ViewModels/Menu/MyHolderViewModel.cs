@@ -2,8 +2,6 @@ using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
-using DalveVel.Core.CrossCutting;
-using DalveVel.Core.Extensions;
 using DalveVel.Core.Localisation;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Services;

@@ -1,7 +1,6 @@
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using Plugin.Connectivity.Abstractions;
-using DalveVel.Core.CrossCutting;
 using DalveVel.Core.Localisation;
 using DalveVel.Core.Services;
 using DalveVel.Core.ViewModels.Base;

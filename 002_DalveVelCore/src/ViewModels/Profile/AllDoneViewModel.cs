@@ -13,7 +13,6 @@ using DalveVel.Core.Helpers;
 using static DalveVel.Core.Models.Enumerations;
 using MvvmCross.Plugin.Messenger;
 using DalveVel.Core.Services.API;
-using DalveVel.Core.Services.Channel;
 
 namespace DalveVel.Core.ViewModels.Profile
 {

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using DalveVel.Core.Models;
-using DalveVel.Core.Resources;
 using MvvmCross.Localization;
-using DalveVel.Core.Interfaces.BackgroundQueue;
 using MvvmCross.ViewModels;
 using DalveVel.Core.Services.Algorithm;
-using DalveVel.Core.Translations;
 using DalveVel.Core.ViewModels.Base;
 using System.Linq.Expressions;
 using DalveVel.Core.Helpers;

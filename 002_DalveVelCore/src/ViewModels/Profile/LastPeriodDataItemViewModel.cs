@@ -1,6 +1,5 @@
 using DalveVel.Core.Services;
 using DalveVel.Core.Styling;
-using DalveVel.Core.Styling.Styles;
 using DalveVel.Core.ViewModels.Base;
 using System;
 using System.Drawing;

@@ -1,4 +1,3 @@
-using DalveVel.Core.Views;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;

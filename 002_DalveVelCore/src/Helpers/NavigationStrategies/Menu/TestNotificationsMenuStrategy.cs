@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using MvvmCross.Navigation;
+using DalveVel.Core.ViewModels.Settings.TestReminders;
 
 namespace DalveVel.Core.Helpers.NavigationStrategies.Menu
 {

@@ -1,0 +1,8 @@
+using DalveVel.Core.Services;
+
+namespace DalveVel.Shared.Cryptography
+{
+    public class KeyedHashCryptographyService : BaseKeyedHashCryptographyService
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DalveVel.Core.Helpers.Validators
+{
+    public interface IPasswordValidator : IValidator<string>
+    {
+    }
+}
