@@ -3,14 +3,14 @@ using DalveVel.Core.Localisation;
 namespace DalveVel.Core.Helpers.Validators
 {
     /// <summary>
-    /// Checks the shape of an e-mail address; the default error text is the create-account one.
+    /// Checks the shape of an e-mail address; the default error text is the sign-in one.
     /// </summary>
     public sealed class EmailValidator : RegularExpressionValidator, IEmailValidator
     {
         public EmailValidator()
         {
             Initialise();
-            ErrorMessage = CoreText.CT_CreateAccount_Email_Error_Label;
+            ErrorMessage = CoreText.CT_SignIn_Email_Error_Label;
         }
 
         public EmailValidator(string errorMessage) : base(errorMessage)
