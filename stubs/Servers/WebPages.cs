@@ -13,7 +13,6 @@ namespace DalveVel.Servers
             ("/", "DalveVel"),
             ("/terms", "Terms and conditions"),
             ("/privacy", "Privacy policy"),
-            ("/qanda", "Questions and answers"),
             ("/qanda/general", "Questions and answers: general"),
             ("/qanda/holder", "Questions and answers: the holder"),
             ("/qanda/bluetooth", "Questions and answers: Bluetooth"),
