@@ -11,7 +11,7 @@ namespace DalveVel.Android.Helpers
         {
         }
 
-        protected Task ExecuteTask(AddDataViewModel parameters)
+        protected override Task ExecuteTask(Core.ViewModels.Profile.LastPeriodViewModel parameters)
         {
             parameters.Close();
             return Task.FromResult(0);

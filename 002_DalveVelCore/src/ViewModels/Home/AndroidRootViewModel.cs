@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
@@ -24,5 +25,11 @@ namespace DalveVel.Core.ViewModels.Home
 
         public MyResultsViewModel MyResultsViewModel { get; }
         public MainMenuViewModel MainMenuViewModel { get; }
+
+        /// <summary>
+        /// The children are already resolved and prepared above, and RootView shows them itself,
+        /// so there is nothing left to open.
+        /// </summary>
+        protected override Task ShowInitialViewModelsTask() => Task.FromResult(0);
     }
 }

@@ -166,7 +166,7 @@ namespace DalveVel.Core.ViewModels.Home
 			}
 			else
 			{
-				successful = _profileService.SaveNewPeriod(Date, CycleDays: CycleDays, inputSource: inputSource);
+				successful = _profileService.SaveNewPeriod(Date, cycleDays: CycleDays, source: inputSource);
 			}
 
             // AskWhenCycleNumber keeps the active cycle count while it is 0, 1 or 2; from 3 cycles
