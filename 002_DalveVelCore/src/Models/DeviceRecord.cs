@@ -61,6 +61,14 @@ namespace DalveVel.Core.Models
 
     public DateTimeOffset Modified { get; set; } = SystemDate.Default;
 
+    /// <summary>
+    /// True once the holder's module tick at pairing is stored.
+    /// </summary>
+    public bool HasTick()
+    {
+      return !string.IsNullOrEmpty(ModuleTick);
+    }
+
     public DMS.Models.DeviceRecord ConvertToStoreRecord()
     {
       return new DMS.Models.DeviceRecord
