@@ -1,0 +1,166 @@
+// The jobs' tests drive the app as a user does on the stand-in phone (stubs/Device), through the device
+// console's own commands: the servers run in this process on a free loopback port, the phone runs the app in
+// its own process with a fresh data folder. A step's screen is what the device prints after it.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using DalveVel.Device;
+using DalveVel.Servers;
+using Microsoft.AspNetCore.Builder;
+using Xunit.Sdk;
+
+namespace DalveVel.Tests
+{
+    public sealed class JobsDevice : IDisposable
+    {
+        public const string Password = "Kettle-Harbour-Violet-42";
+
+        readonly WebApplication _servers;
+        readonly StringWriter _mail = new StringWriter();
+        readonly TextWriter _mailWriter;
+        DeviceProcess _device;
+
+        /// <summary>Starts the servers and switches the phone on (prepare fills the data folder first, as an older app would have).</summary>
+        public JobsDevice(Action<string> prepare = null, IEnumerable<string> breachedHashes = null)
+        {
+            _mailWriter = TextWriter.Synchronized(_mail);
+            _servers = DalveVelServers.Start(0, breachedHashes, _mailWriter);
+            DataDir = Directory.CreateTempSubdirectory("dalvevel-job-").FullName;
+            prepare?.Invoke(DataDir);
+            _device = DeviceProcess.Start(DeviceDll(), DataDir, _servers.BaseUrl());
+        }
+
+        public string DataDir { get; }
+        public string Email { get; set; } = "jo." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+        public string Screen => _device.Screen;
+        public string Mails { get { lock (_mailWriter) return _mail.ToString(); } }
+
+        static string DeviceDll()
+        {
+            // tests/DalveVel.Tests/bin/<Configuration>/net10.0 -> stubs/Device/bin/<Configuration>/net10.0
+            var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            var root = output.Parent.Parent.Parent.Parent.Parent.FullName;
+            return Path.Combine(root, "stubs", "Device", "bin", output.Parent.Name, output.Name, "DalveVel.Device.dll");
+        }
+
+        /// <summary>Runs the commands one after the other; each must find what it acts on. Returns the last screen.</summary>
+        public string Do(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                var screen = _device.Send(command);
+                if (screen.StartsWith("nothing called", StringComparison.Ordinal) || screen.StartsWith("cannot do", StringComparison.Ordinal)
+                    || screen.StartsWith("the dialog has no", StringComparison.Ordinal) || screen.StartsWith("no dialog", StringComparison.Ordinal))
+                    Fail($"step \"{command}\" failed");
+            }
+            return Screen;
+        }
+
+        /// <summary>The screen shows each text (else the test fails with the screen and the app's errors).</summary>
+        public void Shows(params string[] texts)
+        {
+            foreach (var text in texts)
+                if (!Screen.Contains(text, StringComparison.Ordinal))
+                    Fail($"the screen does not show \"{text}\"");
+        }
+
+        public void ShowsNot(string text)
+        {
+            if (Screen.Contains(text, StringComparison.Ordinal))
+                Fail($"the screen still shows \"{text}\"");
+        }
+
+        void Fail(string what) => throw new XunitException($"{what}\n--- screen ---\n{Screen}--- app errors ---\n{_device.Errors}");
+
+        /// <summary>The same user on a new phone: the app freshly installed, the same servers.</summary>
+        public void NewPhone()
+        {
+            _device.Dispose();
+            _device = DeviceProcess.Start(DeviceDll(), Directory.CreateTempSubdirectory("dalvevel-job-").FullName, _servers.BaseUrl());
+        }
+
+        /// <summary>Opens the link of the last mail sent to the address, as the user does in a browser.</summary>
+        public void OpenMailLink(string to)
+        {
+            var link = Regex.Matches(Mails, @"\[mail\] To: (\S+) \|.*\| Link: (\S+)").LastOrDefault(m => m.Groups[1].Value == to)?.Groups[2].Value;
+            if (link == null)
+                Fail($"no mail to {to}; mails:\n{Mails}");
+            using var http = new HttpClient();
+            http.GetAsync(link).Result.EnsureSuccessStatusCode();
+        }
+
+        /// <summary>The list item under the month heading that shows the day's number.</summary>
+        public int DayIndex(DateTime day)
+        {
+            var lines = Screen.Split('\n');
+            var month = day.ToString("MMMM", CultureInfo.CurrentCulture);
+            var from = Array.FindLastIndex(lines, l => l.Contains(month, StringComparison.OrdinalIgnoreCase) && l.Contains("] "));
+            var item = lines.Skip(Math.Max(from, 0) + 1).Select(l => Regex.Match(l, $@"\[(\d+)\] .*""{day.Day}""")).FirstOrDefault(m => m.Success);
+            if (from < 0 || item == null)
+                Fail($"no day {day:d MMMM} in the calendar");
+            return int.Parse(item.Groups[1].Value, CultureInfo.InvariantCulture);
+        }
+
+        // Steps that many jobs start with.
+
+        /// <summary>Welcome, create account, terms, activation link, "I've verified": ends on setting up the holder.</summary>
+        public void CreateAccount()
+        {
+            Do("dialog Yes", "tap CreateAccountButton", $"type EmailAddress {Email}", $"type Password {Password}", $"type RepeatPassword {Password}", "tap CreateAccount");
+            Shows("Please confirm your email address");
+            Do($"type message {Email}", "dialog Confirm", "tap agreesandconditionsbutton", "dialog Agree");
+            Shows("ActivateAccountView");
+            OpenMailLink(Email);
+            Do("tap emailActivated");
+            Shows("SetupReaderView");
+        }
+
+        /// <summary>Looks for the holder, presses its icons, connects, and goes on past "Holder added" to the disclaimer.</summary>
+        public void SetUpHolder()
+        {
+            Do("tap gotHolder");
+            Shows("IdentifyHolderView");
+            // The stand-in holder shows the stick (bottom left) and the book (bottom right).
+            Do("tap bottomLeft", "tap bottomRight", "tap connect");
+            Shows("SetupReaderCompleteView", "Holder added");
+            Do("tap certificationcomplete");
+            Shows("DisclaimerView");
+        }
+
+        /// <summary>Disclaimer, the first day of the last period (daysAgo), a 28-day cycle, all done: ends on the home screen.</summary>
+        public void EnterProfile(int daysAgo = 5)
+        {
+            Do("tap read_leaflet");
+            Shows("LastPeriodView");
+            Do($"pick lastperiod_calendar {DayIndex(DateTime.Today.AddDays(-daysAgo))}", "tap last_period_next");
+            Shows("CycleLengthView");
+            Do("tap button_drop", "tap twentyEight", "tap selectButton", "tap cyclelength_next");
+            Shows("AllDoneView");
+            Do("tap Next");
+            Shows("RootView");
+        }
+
+        /// <summary>A new user up to the home screen.</summary>
+        public void Onboard(int daysAgo = 5)
+        {
+            CreateAccount();
+            SetUpHolder();
+            EnterProfile(daysAgo);
+        }
+
+        /// <summary>Opens the drawer menu and taps the item with that caption.</summary>
+        public string Menu(string caption) => Do("tap toolbar", "tap " + caption);
+
+        public void Dispose()
+        {
+            _device?.Dispose();
+            _servers.StopAsync().Wait();
+            ((IDisposable)_servers).Dispose();
+            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+        }
+    }
+}

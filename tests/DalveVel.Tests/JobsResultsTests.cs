@@ -1,0 +1,89 @@
+// Jobs of the holder set-up, the profile and the results screens, driven on the stand-in phone (see JobsDevice).
+using System;
+using Xunit;
+
+namespace DalveVel.Tests
+{
+    public class JobsResultsTests
+    {
+        [Fact]
+        public void Set_up_the_holder_search_identify_and_complete()
+        {
+            using var phone = new JobsDevice();
+            phone.CreateAccount();
+            phone.Do("holder");
+            phone.Shows("holder DV1D4A07: icons Book, Stick");
+            phone.SetUpHolder();
+        }
+
+        [Fact]
+        public void Disclaimer_last_period_cycle_length_and_all_done()
+        {
+            using var phone = new JobsDevice();
+            phone.CreateAccount();
+            phone.SetUpHolder();
+            phone.EnterProfile(daysAgo: 5);
+            phone.Shows("Cycle day", "\"6\"");
+        }
+
+        [Fact]
+        public void Today_shows_the_result_downloaded_from_the_holder()
+        {
+            using var phone = new JobsDevice();
+            phone.Onboard(daysAgo: 11);
+            phone.Do("holder test high", "wait 25");
+            phone.Shows("High fertility");
+        }
+
+        [Fact]
+        public void Calendar_shows_the_downloaded_result()
+        {
+            using var phone = new JobsDevice();
+            phone.Onboard(daysAgo: 12);
+            phone.Do("holder test peak", "wait 25", "pick sliding_tabs 1");
+            phone.Shows("CalendarResults", "Peak");
+        }
+
+        [Fact]
+        public void Compare_shows_the_current_cycle()
+        {
+            using var phone = new JobsDevice();
+            phone.Onboard();
+            phone.Do("pick sliding_tabs 2");
+            phone.Shows("Current cycle");
+        }
+
+        [Fact]
+        public void Add_data_records_spotting_sex_and_a_negative_pregnancy_test()
+        {
+            using var phone = new JobsDevice();
+            phone.Onboard(daysAgo: 15);
+            phone.Do("tap actionButton");
+            phone.Shows("AddDataView");
+            phone.Do("tap spotting", "tap sex", "tap negative", "tap addData_closeButton", "pick sliding_tabs 1");
+            phone.Shows("Spotting", "Sex");
+        }
+
+        [Fact]
+        public void Create_cycle_when_a_new_period_starts()
+        {
+            using var phone = new JobsDevice();
+            phone.Onboard(daysAgo: 25);
+            phone.Do("tap actionButton", "tap mediumPeriod");
+            phone.Shows("CreateCycleView");
+            phone.Do("tap okButton", "tap addData_closeButton");
+            phone.Shows("\"1\"");
+        }
+
+        [Fact]
+        public void Delete_cycle_by_removing_its_first_period_day()
+        {
+            using var phone = new JobsDevice();
+            phone.Onboard(daysAgo: 0);
+            phone.Do("tap actionButton", "tap mediumPeriod");
+            phone.Shows("DeleteCycleView");
+            phone.Do("tap okDeleteButton");
+            phone.Shows("Cycle information missing");
+        }
+    }
+}
