@@ -49,6 +49,8 @@ namespace DalveVel.Device
         public string Run(string line)
         {
             var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return Settle();
             var rest = line.Trim().Length > words[0].Length ? line.Trim().Substring(words[0].Length).Trim() : "";
             try
             {
@@ -88,7 +90,7 @@ namespace DalveVel.Device
                         Wait(double.Parse(rest, CultureInfo.InvariantCulture));
                         break;
                     case "holder":
-                        return Holder(words) + Settle();
+                        return Holder(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)) + Settle();
                     case "screen":
                         break;
                     default:
@@ -102,6 +104,12 @@ namespace DalveVel.Device
             catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException)
             {
                 return $"cannot do \"{line.Trim()}\": {e.Message}\n" + Settle();
+            }
+            catch (Exception e)
+            {
+                // On a phone the app would crash here.
+                Console.Error.WriteLine($"[{line.Trim()}] " + e);
+                return $"crash: {e.GetType().Name}: {e.Message}\n" + Settle();
             }
             return Settle();
         }
@@ -123,25 +131,24 @@ namespace DalveVel.Device
                 return "no holder in range\n";
             if (words.Length == 1)
             {
-                var icons = Enumerable.Range(0, 6).Select(bit => 1 << bit).Where(bit => (holder.Icons & bit) != 0)
-                    .Select(bit => ((BluetoothDeviceFlags)bit).ToString());
+                // The icon positions as the identify screen names them (TopLeftMask: topLeft, ...).
+                var icons = Enum.GetNames(typeof(BluetoothDeviceFlags)).Where(n => n.EndsWith("Mask", StringComparison.Ordinal))
+                    .Where(n => (holder.Icons & (int)Enum.Parse<BluetoothDeviceFlags>(n)) != 0)
+                    .Select(n => char.ToLowerInvariant(n[0]) + n.Substring(1, n.Length - 5));
                 return $"holder {holder.Name}: icons {string.Join(", ", icons)}; {holder.TestCount} test(s) stored\n";
             }
-            var test = words[1].Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (test[0] != "test" || test.Length < 2)
-                return "holder test low|high|peak|error CODE\n";
-            var result = test[1] switch
+            var result = words[1] != "test" || words.Length < 3 ? null : words[2] switch
             {
                 "low" => SimulatedHolder.Low,
                 "high" => SimulatedHolder.High,
                 "peak" => SimulatedHolder.Peak,
-                "error" when test.Length > 2 && byte.TryParse(test[2], out var code) && code < 0x80 => code,
+                "error" when words.Length > 3 && byte.TryParse(words[3], out var code) && code < 0x80 => code,
                 _ => (byte?)null,
             };
             if (result == null)
                 return "holder test low|high|peak|error CODE (CODE below 128)\n";
             holder.TakeTest(result.Value);
-            return $"test taken on the holder ({test[1]}); {holder.TestCount} test(s) stored\n";
+            return $"test taken on the holder ({string.Join(" ", words.Skip(2))}); {holder.TestCount} test(s) stored\n";
         }
 
         /// <summary>Waits until the app is quiet (main thread idle, nothing busy, the screen unchanged) and prints the screen.</summary>

@@ -124,8 +124,9 @@ namespace DalveVel.Tests
         {
             Do("tap gotHolder");
             Shows("IdentifyHolderView");
-            // The stand-in holder shows the stick (bottom left) and the book (bottom right).
-            Do("tap bottomLeft", "tap bottomRight", "tap connect");
+            // The user presses the icons the holder shows.
+            var icons = Regex.Match(Do("holder"), "icons ([^;]*);").Groups[1].Value.Split(", ");
+            Do(icons.Select(icon => "tap " + icon).Append("tap connect").ToArray());
             Shows("SetupReaderCompleteView", "Holder added");
             Do("tap certificationcomplete");
             Shows("DisclaimerView");

@@ -11,8 +11,6 @@ namespace DalveVel.Tests
         {
             using var phone = new JobsDevice();
             phone.CreateAccount();
-            phone.Do("holder");
-            phone.Shows("holder DV1D4A07: icons Book, Stick");
             phone.SetUpHolder();
         }
 
