@@ -27,11 +27,12 @@ namespace DalveVel.Tests
         /// <summary>Starts the servers and switches the phone on (prepare fills the data folder first, as an older app would have).</summary>
         public JobsDevice(Action<string> prepare = null, IEnumerable<string> breachedHashes = null)
         {
+            var dll = DeviceDll();
             _mailWriter = TextWriter.Synchronized(_mail);
             _servers = DalveVelServers.Start(0, breachedHashes, _mailWriter);
             DataDir = Directory.CreateTempSubdirectory("dalvevel-job-").FullName;
             prepare?.Invoke(DataDir);
-            _device = DeviceProcess.Start(DeviceDll(), DataDir, _servers.BaseUrl());
+            _device = DeviceProcess.Start(dll, DataDir, _servers.BaseUrl());
         }
 
         public string DataDir { get; }
@@ -44,7 +45,10 @@ namespace DalveVel.Tests
             // tests/DalveVel.Tests/bin/<Configuration>/net10.0 -> stubs/Device/bin/<Configuration>/net10.0
             var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             var root = output.Parent.Parent.Parent.Parent.Parent.FullName;
-            return Path.Combine(root, "stubs", "Device", "bin", output.Parent.Name, output.Name, "DalveVel.Device.dll");
+            var dll = Path.Combine(root, "stubs", "Device", "bin", output.Parent.Name, output.Name, "DalveVel.Device.dll");
+            if (!File.Exists(dll))
+                throw new XunitException($"the device program is not built ({dll}): dotnet build DalveVel.sln");
+            return dll;
         }
 
         /// <summary>Runs the commands one after the other; each must find what it acts on. Returns the last screen.</summary>
