@@ -43,7 +43,9 @@ namespace MvvmCross.Core
             var ioc = new MvxIoCProvider();
             Mvx.IoCProvider = ioc;
             ioc.RegisterSingleton<IMvxIoCProvider>(ioc);
-            ioc.RegisterSingleton<IMvxLogProvider>(CreateLogProvider());
+            var logProvider = CreateLogProvider();
+            ioc.RegisterSingleton<IMvxLogProvider>(logProvider);
+            ioc.RegisterSingleton<IMvxLog>(logProvider.GetLogFor("Mvx"));
             var dispatcher = CreateViewDispatcher();
             ioc.RegisterSingleton<IMvxViewDispatcher>(dispatcher);
             ioc.RegisterSingleton<IMvxMainThreadAsyncDispatcher>(dispatcher);
