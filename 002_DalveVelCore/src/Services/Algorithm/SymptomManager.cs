@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using DalveVel.Core.Helpers;
 using DalveVel.Core.Models;
 using DalveVel.Core.ServiceKit;
 
