@@ -195,7 +195,7 @@ namespace DalveVel.Core.Services.API
                 // Phone time set incorrectly?
                 if (result.Status is ApiStatusTimeMismatch)
                 {
-                    if (!await _alertService.Show("", CoreText.CT_Alert_PhoneTimeMismatch_Caption, CoreText.CT_Alert_Common_Close_Button, CoreText.CT_Alert_Common_Settings_Button, showIcon: false, showCaptionAsHTML: false).ConfigureAwait(false))
+                    if (!await _alertService.Show("", CoreText.CT_Alert_PhoneTimeMismatch_Caption, CoreText.CT_Alert_Common_Close_Button, CoreText.CT_Alert_Common_Settings_Button, false, false).ConfigureAwait(false))
                     {
                         await _launcher.GotoSettings("DateAndTime").ConfigureAwait(false);
                     }
@@ -244,7 +244,7 @@ namespace DalveVel.Core.Services.API
                 // Phone time set incorrectly?
                 if (result.Status is ApiStatusTimeMismatch)
                 {
-                    if (!await _alertService.Show("", CoreText.CT_Alert_PhoneTimeMismatch_Caption, CoreText.CT_Alert_Common_Ok_Button, CoreText.CT_Alert_Common_Settings_Button, showIcon: false, showCaptionAsHTML: false).ConfigureAwait(false))
+                    if (!await _alertService.Show("", CoreText.CT_Alert_PhoneTimeMismatch_Caption, CoreText.CT_Alert_Common_Ok_Button, CoreText.CT_Alert_Common_Settings_Button, false, false).ConfigureAwait(false))
                     {
                         await _launcher.GotoSettings("DateAndTime").ConfigureAwait(false);
                     }
@@ -284,7 +284,7 @@ namespace DalveVel.Core.Services.API
                 // Phone time set incorrectly?
                 if (result.Status is ApiStatusTimeMismatch)
                 {
-                    if (!await _alertService.Show("", CoreText.CT_Alert_PhoneTimeMismatch_Caption, CoreText.CT_Alert_Common_Ok_Button, CoreText.CT_Alert_Common_Settings_Button, showIcon: false, showCaptionAsHTML: false).ConfigureAwait(false))
+                    if (!await _alertService.Show("", CoreText.CT_Alert_PhoneTimeMismatch_Caption, CoreText.CT_Alert_Common_Ok_Button, CoreText.CT_Alert_Common_Settings_Button, false, false).ConfigureAwait(false))
                     {
                         await _launcher.GotoSettings("DateAndTime").ConfigureAwait(false);
                     }
@@ -343,7 +343,7 @@ namespace DalveVel.Core.Services.API
                 // Phone time set incorrectly?
                 if (result.Status is ApiStatusTimeMismatch)
                 {
-                    if (!await _alertService.Show("", CoreText.CT_Alert_PhoneTimeMismatch_Caption, CoreText.CT_Alert_Common_Ok_Button, CoreText.CT_Alert_Common_Settings_Button, showIcon: false, showCaptionAsHTML: false).ConfigureAwait(false))
+                    if (!await _alertService.Show("", CoreText.CT_Alert_PhoneTimeMismatch_Caption, CoreText.CT_Alert_Common_Ok_Button, CoreText.CT_Alert_Common_Settings_Button, false, false).ConfigureAwait(false))
                     {
                         await _launcher.GotoSettings("DateAndTime").ConfigureAwait(false);
                     }
@@ -396,7 +396,7 @@ namespace DalveVel.Core.Services.API
                 // Phone time set incorrectly?
                 if (result.Status is ApiStatusTimeMismatch)
                 {
-                    if (!await _alertService.Show("", CoreText.CT_Alert_PhoneTimeMismatch_Caption, CoreText.CT_Alert_Common_Ok_Button, CoreText.CT_Alert_Common_Settings_Button, showIcon: false, showCaptionAsHTML: false).ConfigureAwait(false))
+                    if (!await _alertService.Show("", CoreText.CT_Alert_PhoneTimeMismatch_Caption, CoreText.CT_Alert_Common_Ok_Button, CoreText.CT_Alert_Common_Settings_Button, false, false).ConfigureAwait(false))
                     {
                         await _launcher.GotoSettings("DateAndTime").ConfigureAwait(false);
                     }
