@@ -363,9 +363,20 @@ namespace MvvmCross.Binding.Bindings.SourceSteps
 
         private static object Read(object holder, string name, out bool found)
         {
-            var property = holder.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-            found = property != null && property.CanRead && property.GetIndexParameters().Length == 0;
-            return found ? property.GetValue(holder) : null;
+            var property = MvxMembers.Property(holder.GetType(), name);
+            found = property != null && property.CanRead;
+            if (!found)
+                return null;
+            try
+            {
+                return property.GetValue(holder);
+            }
+            catch (TargetInvocationException)
+            {
+                // A getter that throws reads as a missing value.
+                found = false;
+                return null;
+            }
         }
 
         protected override object GetSourceValue()
@@ -391,7 +402,7 @@ namespace MvvmCross.Binding.Bindings.SourceSteps
             var holder = DataContext;
             for (var i = 0; i < _segments.Length - 1 && holder != null; i++)
                 holder = Read(holder, _segments[i], out _);
-            var property = holder?.GetType().GetProperty(_segments[_segments.Length - 1], BindingFlags.Public | BindingFlags.Instance);
+            var property = holder == null ? null : MvxMembers.Property(holder.GetType(), _segments[_segments.Length - 1]);
             if (property == null || !property.CanWrite)
                 return;
             property.SetValue(holder, MvxTargetBinding.MakeSafeValue(property.PropertyType, value));
@@ -633,7 +644,7 @@ namespace MvvmCross.Binding.Bindings.Target
             _property = property;
             _defaultMode = defaultMode;
             if (changeEventName != null)
-                _changeEvent = target.GetType().GetEvent(changeEventName);
+                _changeEvent = MvxMembers.Event(target.GetType(), changeEventName);
         }
 
         public override Type TargetType => _property.PropertyType;
@@ -700,6 +711,39 @@ namespace MvvmCross.Binding.Bindings.Target
             if (isDisposing && target != null)
                 _event.RemoveEventHandler(target, _handler);
             base.Dispose(isDisposing);
+        }
+    }
+
+    /// <summary>
+    /// Finds a public instance member by name, the most derived first, so that a member hidden
+    /// with "new" in a derived class does not make the lookup ambiguous.
+    /// </summary>
+    public static class MvxMembers
+    {
+        private const BindingFlags Declared = BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly;
+
+        public static PropertyInfo Property(Type type, string name)
+        {
+            for (var current = type; current != null; current = current.BaseType)
+            {
+                var property = current.GetProperties(Declared).FirstOrDefault(p => p.Name == name && p.GetIndexParameters().Length == 0);
+                if (property != null)
+                    return property;
+            }
+            return type.IsInterface
+                ? type.GetInterfaces().Select(i => i.GetProperty(name)).FirstOrDefault(p => p != null)
+                : null;
+        }
+
+        public static EventInfo Event(Type type, string name)
+        {
+            for (var current = type; current != null; current = current.BaseType)
+            {
+                var found = current.GetEvent(name, Declared);
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
     }
 
@@ -796,13 +840,13 @@ namespace MvvmCross.Binding.Bindings.Target.Construction
             foreach (var face in type.GetInterfaces())
                 if (_factories.TryGetValue((face, targetName), out var factory))
                     return (binding = factory.CreateBinding(target, targetName)) != null;
-            var property = type.GetProperty(targetName, BindingFlags.Public | BindingFlags.Instance);
+            var property = MvxMembers.Property(type, targetName);
             if (property != null && property.CanWrite && property.GetSetMethod() != null && property.GetIndexParameters().Length == 0)
             {
                 binding = new MvxPropertyInfoTargetBinding(target, property);
                 return true;
             }
-            var targetEvent = type.GetEvent(targetName, BindingFlags.Public | BindingFlags.Instance);
+            var targetEvent = MvxMembers.Event(type, targetName);
             if (targetEvent != null)
             {
                 binding = new MvxEventNameTargetBinding(target, targetEvent);
