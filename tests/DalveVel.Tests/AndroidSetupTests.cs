@@ -1,0 +1,45 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Android.App;
+using MvvmCross;
+using MvvmCross.Platforms.Android.Core;
+using Xunit;
+
+namespace DalveVel.Tests
+{
+    // The launcher brings the app up through the app's Setup; every service that Setup and CommonSetup
+    // register must then resolve.
+    public class AndroidSetupTests
+    {
+        [Fact]
+        public void EveryRegisteredServiceResolvesAfterSetup()
+        {
+            var setupType = typeof(DalveVel.Android.SplashScreen).Assembly.GetTypes()
+                .Single(t => !t.IsAbstract && typeof(MvxAndroidSetup).IsAssignableFrom(t));
+            var setup = (MvxAndroidSetup)Activator.CreateInstance(setupType);
+            setup.PlatformInitialize(Application.Context);
+            setup.Initialize();
+
+            // The container keeps its registrations by type; it offers no list of them, so it is read as it is.
+            var registrations = (IDictionary)Mvx.IoCProvider.GetType()
+                .GetField("_resolvers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Mvx.IoCProvider);
+            var failures = new List<string>();
+            foreach (var type in registrations.Keys.Cast<Type>().ToList())
+            {
+                try
+                {
+                    Assert.NotNull(Mvx.IoCProvider.Resolve(type));
+                }
+                catch (Exception e)
+                {
+                    failures.Add(type.Name + ": " + e.GetBaseException().Message);
+                }
+            }
+            Assert.True(registrations.Count > 60, "registrations: " + registrations.Count);
+            Assert.Empty(failures);
+        }
+    }
+}
