@@ -15,7 +15,7 @@ namespace DalveVel.Android.PlatformSpecific
         /// <summary>
         /// The path climbs from the personal folder into the app's databases directory.
         /// </summary>
-        public override string MainNativeDatabasePath => System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "..", "databases", "Connect.db");
+        public override string MainNativeDatabasePath => System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "..", "databases", "Connect.db");
 
         public AndroidNativeDatabaseService(IFileService fileService) : base(fileService)
         {
