@@ -25,7 +25,7 @@ namespace DalveVel.Core.Services
         /// Returns true when the confirm button is tapped. cancelButtonAsButton1 puts cancel in the
         /// first button position.
         /// </summary>
-        Task<bool> Show(string title, string caption, string confirmTitle = "OK", string cancelTitle = "", bool cancelButtonAsButton1 = false, bool canceledOnTouchOutside = false, bool showIcon = false, bool showCaptionAsHTML = false);
+        Task<bool> Show(string title, string caption, string confirmTitle = "OK", string cancelTitle = "", bool cancelButtonAsButton1 = false, bool canceledOnTouchOutside = false);
 
         /// <summary>
         /// Displays a standard error message to the user.
