@@ -26,6 +26,9 @@ namespace DalveVel.Device
             var errorsShown = 0;
             while (true)
             {
+                var errors = phone.Errors;
+                Console.Error.Write(errors.Substring(Math.Min(errorsShown, errors.Length)));
+                errorsShown = errors.Length;
                 Console.Write("> ");
                 var line = Console.ReadLine();
                 if (line == null || line.Trim() == "quit")
@@ -33,9 +36,6 @@ namespace DalveVel.Device
                 if (line.Trim().Length == 0)
                     continue;
                 Console.Write(phone.Send(line));
-                var errors = phone.Errors;
-                Console.Error.Write(errors.Substring(Math.Min(errorsShown, errors.Length)));
-                errorsShown = errors.Length;
             }
         }
 
