@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using DalveVel.Android.Platform_Specific;
+using DalveVel.Core.Localisation;
+using DalveVel.Core.Messages;
+using DalveVel.Core.Models;
+using DalveVel.Core.ServiceKit;
+using DalveVel.Core.Services;
+using DalveVel.Core.Services.Algorithm;
+using DalveVel.Core.Services.API;
+using DalveVel.Core.Services.Bluetooth;
+using DalveVel.Core.Services.Database.Models;
+using MvvmCross;
+using MvvmCross.Base;
+using MvvmCross.Plugin;
+using MvvmCross.Plugin.Messenger;
+using Plugin.BLE;
+using Xunit;
+
+namespace DalveVel.Tests
+{
+    // Setting up the holder and downloading its tests through BluetoothConnectionManager, BlueToothDataProcessor
+    // and TestRecordDecoder as Setup registers them, over the Plugin.BLE stand-in and its simulated holder.
+    [Collection(nameof(Phone))]
+    public class HolderTests
+    {
+        [Fact]
+        public async Task HolderPairsThenEachPassDownloadsOnlyNewTestsUntilItsPowerUpCountChanges()
+        {
+            Phone.Start("http://127.0.0.1:9/");
+            var ioc = Mvx.IoCProvider;
+            var alerts = DispatchProxy.Create<IAlertService, Alerts>();
+            ioc.RegisterSingleton(alerts);
+            ioc.RegisterSingleton<IMvxMainThreadAsyncDispatcher>(new MvxMainThreadAsyncDispatcher());
+            new MvxPluginManager().EnsurePluginLoaded<MvvmCross.Plugins.BLE.Droid.Plugin>();
+            ioc.LazyConstructAndRegisterSingleton<ILoginAssistant, LoginAssistant>();
+            ioc.LazyConstructAndRegisterSingleton<ITestRecordDecoder, TestRecordDecoder>();
+            ioc.LazyConstructAndRegisterSingleton<IMvxSupport, MvxSupport>();
+            ioc.LazyConstructAndRegisterSingleton<IBluetoothDataProcessor, BlueToothDataProcessor>();
+            ioc.LazyConstructAndRegisterSingleton<IBluetoothConnectionManager, BluetoothConnectionManager>();
+            ioc.LazyConstructAndRegisterSingleton<ICoreCryptographyService, AndroidCoreCryptographyService>();
+            ioc.RegisterSingleton((IDataSyncService)Phone.Quiet.Of(typeof(IDataSyncService)));
+
+            var userId = Guid.NewGuid().ToString();
+            ioc.Resolve<IAppValues>().CurrentUser = new UserRecord("holder@test.example", "Pass-word-1", userId, 0);
+            var holder = SimulatedHolder.Current = new SimulatedHolder("DV0B0077", 0x05, new byte[] { 0x00, 0x80, 0x25, 0x0B, 0x00, 0x77 });
+            var completed = new SemaphoreSlim(0);
+            var token = ioc.Resolve<IMvxMessenger>().Subscribe<TestRecordsCompleteMessage>(_ => completed.Release(), MvxReference.Strong);
+            var manager = (BluetoothConnectionManager)ioc.Resolve<IBluetoothConnectionManager>();
+            manager.InitialConnectionTimeOut = 1;
+            manager.BackgroundDelayTimeOut = 1;
+
+            Assert.Equal(holder.Name, Assert.Single(await manager.SearchForAllDevicesAsync()).Name);
+
+            Assert.True((await manager.ConnectToDeviceAsync(holder.Name)).SuccessfulConnection);
+            var data = ioc.Resolve<IAlgorithmDataProvider>();
+            var paired = Assert.Single(data.GetDeviceList(), d => d.IsActive);
+            Assert.Equal(("0080250b0077", holder.Name, userId), (paired.DeviceId, paired.DeviceName, paired.UserId));
+            Assert.True(await completed.WaitAsync(TimeSpan.FromSeconds(10)));
+
+            holder.TakeTest(SimulatedHolder.Low);
+            holder.TakeTest(SimulatedHolder.Peak);
+            manager.EnableBackgroundTask();
+            Assert.True(await completed.WaitAsync(TimeSpan.FromSeconds(10)));
+            var tests = data.GetAllTestRecordsForUser(userId).OrderBy(t => t.DateTime).ThenBy(t => t.TestTypeId).ToList();
+            Assert.Equal(new[] { TestResultEnum.Low, TestResultEnum.Peak, TestResultEnum.Peak }, tests.Select(t => t.TestTypeId));
+            Assert.InRange(tests[0].DateTime.DateTime, DateTime.Now.AddSeconds(-5), DateTime.Now);
+            Assert.Equal(tests[1].DateTime.AddDays(1), tests[2].DateTime);
+
+            Assert.True(await completed.WaitAsync(TimeSpan.FromSeconds(10)));
+            Assert.Equal(3, data.GetAllTestRecordsForUser(userId).Count);
+
+            holder.PowerCycle();
+            holder.TakeTest(SimulatedHolder.High);
+            for (var i = 0; i < 100 && !Alerts.Shown.Contains(CoreText.CT_Alert_HolderIssue_Caption); i++)
+                await Task.Delay(100);
+            manager.DisableBackgroundTask();
+            Assert.Contains(CoreText.CT_Alert_HolderIssue_Caption, Alerts.Shown);
+            Assert.Equal(3, data.GetAllTestRecordsForUser(userId).Count);
+        }
+
+        /// <summary>Quiet dialogs that keep the caption (or first text) of each one shown.</summary>
+        public class Alerts : Phone.Quiet
+        {
+            public static readonly ConcurrentQueue<string> Shown = new ConcurrentQueue<string>();
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                if (method.Name.StartsWith("Show") && args.Length > 0)
+                    Shown.Enqueue(args[0] as string);
+                return base.Invoke(method, args);
+            }
+        }
+    }
+}
