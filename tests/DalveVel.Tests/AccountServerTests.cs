@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
+using DalveVel.Core;
 using DalveVel.Core.CustomControls.PasswordStrength;
 using DalveVel.Core.Helpers;
 using DalveVel.Core.ServiceKit;
@@ -20,6 +21,7 @@ using Microsoft.AspNetCore.Builder;
 using MvvmCross;
 using MvvmCross.IoC;
 using MvvmCross.Plugin.Messenger;
+using MvvmCross.ViewModels;
 using Plugin.Connectivity;
 using Xunit;
 
@@ -75,9 +77,9 @@ namespace DalveVel.Tests
     }
 
     /// <summary>
-    /// The phone for the service tests: a fresh data folder, the core's services registered as CommonSetup
-    /// registers them, and in the platform's place an app-values class like the Android one, a file service
-    /// on the data folder, an in-memory secure store and quiet dialogs (every dialog answers with its first button).
+    /// The phone for the service tests: a fresh data folder, the app initialised as MvxSetup does it (its
+    /// services registered by CommonSetup) and in the platform's place an app-values class like the Android
+    /// one, a file service on the data folder, an in-memory secure store and quiet dialogs (every dialog answers with its first button).
     /// </summary>
     [CollectionDefinition(nameof(Phone), DisableParallelization = true)]
     public class Phone
@@ -88,6 +90,7 @@ namespace DalveVel.Tests
             System.Environment.SetEnvironmentVariable("DALVEVEL_SERVER_URL", serverUrl);
             var ioc = Mvx.IoCProvider = new MvxIoCProvider();
 
+            // In the platform's place (the Android Setup registers its own of these).
             ioc.RegisterSingleton<IFileService>(new FolderFileService(dataFolder));
             ioc.RegisterSingleton<ISecureDataService>(new MemorySecureData());
             foreach (var quiet in new[] { typeof(IAlertService), typeof(IBackgroundingService), typeof(ILauncher), typeof(IWebLauncher), typeof(IAnalyticsService), typeof(ILocalNotificationService), typeof(IPermissions) })
@@ -97,23 +100,11 @@ namespace DalveVel.Tests
             ioc.LazyConstructAndRegisterSingleton<SQLite.Net.Interop.ISQLitePlatform>(() => new SQLite.Net.Platform.SQLCipher.XamarinAndroid.SQLitePlatformAndroid(Mvx.IoCProvider.Resolve<IAppValues>().DbKey));
             ioc.LazyConstructAndRegisterSingleton<BaseHashCryptographyService, DalveVel.Shared.Cryptography.HashCryptographyService>();
 
-            // As CommonSetup.Initialise registers them.
-            ioc.LazyConstructAndRegisterSingleton<IMvxMessenger, MvxMessengerHub>();
-            ioc.RegisterSingleton(CrossConnectivity.Current);
-            ioc.LazyConstructAndRegisterSingleton<IPasswordStrengthCalculator, PasswordStrengthCalculator>();
-            ioc.LazyConstructAndRegisterSingleton<IPwnedPasswordClientService, PwnedPasswordClientService>();
-            ioc.LazyConstructAndRegisterSingleton<IAccountService, AccountService>();
-            ioc.LazyConstructAndRegisterSingleton<IProfileDataProvider, ProfileDataProvider>();
-            ioc.LazyConstructAndRegisterSingleton<IAccountProvider, AccountProvider>();
-            ioc.LazyConstructAndRegisterSingleton<IUserService, UserService>();
-            ioc.LazyConstructAndRegisterSingleton<IRegionalServices, RegionalServices>();
-            ioc.LazyConstructAndRegisterSingleton<IDatabaseManager, DatabaseManager>();
-            ioc.LazyConstructAndRegisterSingleton<IAlgorithmDataProvider, AlgorithmDataProvider>();
-            ioc.LazyConstructAndRegisterSingleton<IDataSyncProvider, DataSyncProvider>();
-            ioc.LazyConstructAndRegisterSingleton<INotificationService, NotificationService>();
-            ioc.LazyConstructAndRegisterSingleton<INotificationDataProvider, NotificationDataProvider>();
-            ioc.LazyConstructAndRegisterSingleton<IAlgoService, AlgoService>();
-            ioc.LazyConstructAndRegisterSingleton<IRandomKeyGenerator, RandomKeyGenerator>();
+            // As MvxSetup does: the app is registered and initialised (App.Initialize runs CommonSetup).
+            var app = new App();
+            ioc.RegisterSingleton<IMvxApplication>(app);
+            ioc.LazyConstructAndRegisterSingleton<IMvxViewModelLoader, MvxViewModelLoader>();
+            app.Initialize();
 
             // As the app's start does: the databases are made or migrated before anything else.
             var environment = ioc.Resolve<IEnvironment>();
