@@ -28,7 +28,7 @@ namespace MvvmCross.Core
     {
         private int _initialized;
 
-        protected IMvxApplication App { get; private set; }
+        private IMvxApplication App { get; set; }
 
         public void Initialize()
         {

@@ -1,6 +1,7 @@
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.ViewModels;
 using MvvmCross.Bindings.BindingContext;
+using DalveVel.Core.ViewModels.Hints;
 
 #if __IOS__
 using CoreGraphics;

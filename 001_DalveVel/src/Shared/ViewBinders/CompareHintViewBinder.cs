@@ -1,4 +1,5 @@
 using DalveVel.Core.Mvvm;
+using DalveVel.Core.ViewModels.Hints;
 
 namespace DalveVel.Shared.ViewBinders
 {

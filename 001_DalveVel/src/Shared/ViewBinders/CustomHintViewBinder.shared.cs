@@ -1,5 +1,6 @@
 using DalveVel.Core.Mvvm;
 using MvvmCross.Bindings.BindingContext;
+using DalveVel.Core.ViewModels.Hints;
 
 namespace DalveVel.Shared.ViewBinders
 {

@@ -5,6 +5,7 @@ using DalveVel.Core.Services;
 using DalveVel.Core.Styling;
 using AltaTra.Connect.Core.Helpers;
 using Java.Lang;
+using DalveVel.Core.ViewModels.Disclaimer;
 
 namespace DalveVel.Shared.ViewBinders
 {

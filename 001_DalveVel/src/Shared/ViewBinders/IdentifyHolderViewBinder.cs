@@ -3,6 +3,7 @@ using DalveVel.Core.Models;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
 using AltaTra.Connect.Core.Helpers;
+using DalveVel.Core.ViewModels;
 
 namespace DalveVel.Shared.ViewBinders
 {

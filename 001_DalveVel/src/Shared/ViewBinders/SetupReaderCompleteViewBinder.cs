@@ -2,6 +2,7 @@ using Android.Widget;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
 using AltaTra.Connect.Core.Helpers;
+using DalveVel.Core.ViewModels;
 
 namespace DalveVel.Shared.ViewBinders
 {

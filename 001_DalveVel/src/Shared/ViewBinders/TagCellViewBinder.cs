@@ -1,5 +1,6 @@
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.ViewModels.Home;
+using DalveVel.Core.ViewModels;
 
 
 namespace DalveVel.Shared.ViewBinders

@@ -3,6 +3,7 @@ using DalveVel.Core.Mvvm;
 using DalveVel.Shared.Converters;
 using MvvmCross.Converters;
 using AltaTra.Connect.Core.Helpers;
+using DalveVel.Core.ViewModels.Settings.TestReminders;
 namespace DalveVel.Shared.ViewBinders
 {
     /// <summary>

@@ -4,6 +4,7 @@ using DalveVel.Core.ViewModels.Home;
 using System.Collections.Generic;
 using MvvmCross.Droid.Support.V7.Controls;
 using MvvmCross.ViewModels;
+using DalveVel.Core.ViewModels;
 
 namespace DalveVel.Shared.View_Binders
 {

@@ -26,6 +26,7 @@ using DalveVel.Core.Mvvm;
 using DalveVel.Android.Views.Common;
 using DalveVel.Android.Views.Profile;
 using Com.Google.Android.Flexbox;
+using DalveVel.Core.ViewModels;
 
 namespace DalveVel.Android.Views.Home
 {

@@ -11,6 +11,7 @@ using DalveVel.Core.Services;
 using DalveVel.Shared.ViewBinders;
 using DalveVel.Android.Mvvm;
 using MvvmCross;
+using DalveVel.Core.ViewModels.Settings.TestReminders;
 
 namespace DalveVel.Android.Views.Menu
 {

@@ -8,6 +8,7 @@ using DalveVel.Shared.ViewBinders;
 using DalveVel.Android.Mvvm;
 using MvvmCross.Binding.Extensions;
 using MvvmCross.Platforms.Android.Binding;
+using DalveVel.Core.ViewModels.Disclaimer;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace DalveVel.Android.Views.Profile
