@@ -4,8 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Android.App;
+using DalveVel.Core;
+using DalveVel.Core.Helpers;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Core;
+using MvvmCross.ViewModels;
 using Xunit;
 
 namespace DalveVel.Tests
@@ -22,12 +25,15 @@ namespace DalveVel.Tests
             var setup = (MvxAndroidSetup)Activator.CreateInstance(setupType);
             setup.PlatformInitialize(Application.Context);
             setup.Initialize();
+            // The app start opens the database first; that registers the repositories the services take.
+            Assert.True(Mvx.IoCProvider.Resolve<IDatabaseManager>().CheckForUpdates(App.CurrentEnvironment.DatabaseVersion));
 
             // The container keeps its registrations by type; it offers no list of them, so it is read as it is.
             var registrations = (IDictionary)Mvx.IoCProvider.GetType()
                 .GetField("_resolvers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Mvx.IoCProvider);
             var failures = new List<string>();
-            foreach (var type in registrations.Keys.Cast<Type>().ToList())
+            // View models are left out: they are made for a screen (the root one reads the signed-in user's data).
+            foreach (var type in registrations.Keys.Cast<Type>().Where(t => !typeof(IMvxViewModel).IsAssignableFrom(t)).ToList())
             {
                 try
                 {
@@ -39,7 +45,7 @@ namespace DalveVel.Tests
                 }
             }
             Assert.True(registrations.Count > 60, "registrations: " + registrations.Count);
-            Assert.Empty(failures);
+            Assert.True(failures.Count == 0, string.Join("\n", failures));
         }
     }
 }
