@@ -11,6 +11,7 @@ using DalveVel.Core.Services;
 using DalveVel.Shared.ViewBinders;
 using DalveVel.Android.Mvvm;
 using MvvmCross;
+using DalveVel.Core.ViewModels.Settings.TestReminders;
 
 namespace DalveVel.Android.Views.Menu
 {
@@ -103,6 +104,10 @@ namespace DalveVel.Android.Views.Menu
         public Toolbar Toolbar => FindViewById<Toolbar>(Resource.Id.toolbar);
 
         public object BinderInstance { get; set; }
+        public bool DayIsOn { get; set; }
+        public bool DayShowTime { get; set; }
+        public bool DayBeforeIsOn { get; set; }
+        public bool DayBeforeShowTime { get; set; }
 
         string ICommonView.Title { get => base.Title; set => base.Title = value; }
     }
