@@ -15,6 +15,7 @@ namespace DalveVel.Tests
 {
     // The launcher brings the app up through the app's Setup; every service that Setup and CommonSetup
     // register must then resolve.
+    [Collection(nameof(Phone))]
     public class AndroidSetupTests
     {
         [Fact]
