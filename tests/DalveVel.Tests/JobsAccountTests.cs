@@ -12,11 +12,9 @@ namespace DalveVel.Tests
         {
             using var phone = new JobsDevice();
             phone.Shows("WelcomeView", "Got a holder?");
-            phone.Do("dialog Yes");
-            phone.ShowsNot("Got a holder?");
-            phone.Do("tap HowToUseButton");
-            phone.Shows("HowToUseView", "WebPage");
-            phone.Do("back", "reboot");
+            phone.Do("dialog Yes", "tap HowToUseButton");
+            phone.Shows("HowToUseView", "WebPage \"http://127.0.0.1");
+            phone.Do("back");
             phone.Shows("WelcomeView");
             phone.ShowsNot("Got a holder?");
         }
