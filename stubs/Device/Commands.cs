@@ -11,6 +11,7 @@ using Android.App;
 using Android.Content.Res;
 using Android.OS;
 using Android.Views;
+using Android.Views.InputMethods;
 using Android.Webkit;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
@@ -65,6 +66,8 @@ namespace DalveVel.Device
                             var field = Find(words[1]).View as TextView ?? throw new CommandException(words[1] + " takes no text");
                             field.RequestFocus();
                             field.Text = words.Length > 2 ? words[2] : "";
+                            // The user closes the keyboard with its Done key.
+                            field.OnEditorAction(ImeAction.Done);
                         });
                         break;
                     case "pick":

@@ -70,8 +70,9 @@ namespace DalveVel.Device
             if (boot)
                 start.ArgumentList.Add("--boot");
             start.Environment["DALVEVEL_DEVICE_DIR"] = _dataDir;
-            // As on Android, the app process's personal folder is its files folder in the data folder.
-            start.Environment["HOME"] = Directory.CreateDirectory(Path.Combine(_dataDir, "files")).FullName;
+            // As on Android, the app's personal folder (SpecialFolder.Personal, which .NET reads from XDG_DOCUMENTS_DIR
+            // here) is its files folder in the data folder.
+            start.Environment["XDG_DOCUMENTS_DIR"] = Directory.CreateDirectory(Path.Combine(_dataDir, "files")).FullName;
             if (_serverUrl != null)
                 start.Environment["DALVEVEL_SERVER_URL"] = _serverUrl;
             _process = new Process { StartInfo = start };

@@ -125,7 +125,8 @@ namespace DalveVel.Tests
             if (phone.Screen.Contains("UpgradeView"))
                 phone.Do("wait 30");
             phone.Shows("WelcomeView");
-            Assert.False(File.Exists(Path.Combine(phone.DataDir, "databases", "Connect.db")));
+            if (File.Exists(Path.Combine(phone.DataDir, "databases", "Connect.db")))
+                phone.Fail("the old app's database is still there");
         }
     }
 }

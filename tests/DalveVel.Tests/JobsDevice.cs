@@ -78,7 +78,7 @@ namespace DalveVel.Tests
                 Fail($"the screen still shows \"{text}\"");
         }
 
-        void Fail(string what) => throw new XunitException($"{what}\n--- screen ---\n{Screen}--- app errors ---\n{_device.Errors}");
+        public void Fail(string what) => throw new XunitException($"{what}\n--- screen ---\n{Screen}--- app errors ---\n{_device.Errors}");
 
         /// <summary>The same user on a new phone: the app freshly installed, the same servers.</summary>
         public void NewPhone()
@@ -97,16 +97,16 @@ namespace DalveVel.Tests
             http.GetAsync(link).Result.EnsureSuccessStatusCode();
         }
 
-        /// <summary>The list item under the month heading that shows the day's number.</summary>
+        /// <summary>The calendar's item for the day: the calendar lists whole months up to this one, each from its day 1.</summary>
         public int DayIndex(DateTime day)
         {
-            var lines = Screen.Split('\n');
-            var month = day.ToString("MMMM", CultureInfo.CurrentCulture);
-            var from = Array.FindLastIndex(lines, l => l.Contains(month, StringComparison.OrdinalIgnoreCase) && l.Contains("] "));
-            var item = lines.Skip(Math.Max(from, 0) + 1).Select(l => Regex.Match(l, $@"\[(\d+)\] .*""{day.Day}""")).FirstOrDefault(m => m.Success);
-            if (from < 0 || item == null)
+            var cells = Regex.Matches(Screen, @"\[(\d+)\] \S+: Text ""(\d+)""").Select(m => (Index: int.Parse(m.Groups[1].Value), Day: int.Parse(m.Groups[2].Value))).ToList();
+            var monthStarts = cells.Where(c => c.Day == 1).ToList();
+            var monthsBack = (DateTime.Today.Year - day.Year) * 12 + DateTime.Today.Month - day.Month;
+            if (monthsBack >= monthStarts.Count)
                 Fail($"no day {day:d MMMM} in the calendar");
-            return int.Parse(item.Groups[1].Value, CultureInfo.InvariantCulture);
+            var start = monthStarts[monthStarts.Count - 1 - monthsBack].Index;
+            return cells.First(c => c.Index >= start && c.Day == day.Day).Index;
         }
 
         // Steps that many jobs start with.
