@@ -21,7 +21,7 @@ namespace DalveVel.Tests
             phone.CreateAccount();
             phone.SetUpHolder();
             phone.EnterProfile(daysAgo: 5);
-            phone.Shows("Cycle day", "\"6\"");
+            phone.Shows("cycleDayNumber: Text \"06\"", "No test today");
         }
 
         [Fact]
