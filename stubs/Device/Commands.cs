@@ -58,7 +58,13 @@ namespace DalveVel.Device
                 switch (words[0])
                 {
                     case "tap":
-                        OnMain(() => Find(rest).Tap());
+                        OnMain(() =>
+                        {
+                            var target = Find(rest);
+                            if (!target.View.Enabled)
+                                throw new CommandException(rest + " is disabled");
+                            target.Tap();
+                        });
                         break;
                     case "type":
                         OnMain(() =>
@@ -118,13 +124,14 @@ namespace DalveVel.Device
         }
 
         /// <summary>
-        /// The time passes: alarms due within it go off at once (the clock moved on), and the phone waits in real
-        /// time for at most a minute of it.
+        /// The time passes: the phone waits in real time for at most a minute of it, then the alarms due within it
+        /// go off (the clock moved on).
         /// </summary>
         static void Wait(double seconds)
         {
-            Phone.FireAlarmsUntil(DateTime.Now.AddSeconds(seconds));
+            var until = DateTime.Now.AddSeconds(seconds);
             Thread.Sleep(TimeSpan.FromSeconds(Math.Min(seconds, 60)));
+            Phone.FireAlarmsUntil(until);
         }
 
         static string Holder(string[] words)
@@ -155,7 +162,7 @@ namespace DalveVel.Device
         }
 
         /// <summary>Waits until the app is quiet (main thread idle, nothing busy, the screen unchanged) and prints the screen.</summary>
-        public string Settle(double maxSeconds = 60)
+        public string Settle(double maxSeconds = 30)
         {
             var end = DateTime.UtcNow.AddSeconds(maxSeconds);
             string last = null;

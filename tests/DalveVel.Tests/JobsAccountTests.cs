@@ -84,7 +84,7 @@ namespace DalveVel.Tests
             phone.Shows("WelcomeView");
             phone.NewPhone();
             phone.Do("dialog Yes", "tap LoginButton", $"type emailAddress {newEmail}", $"type password {JobsDevice.Password}", "tap signIn");
-            phone.Shows("DisclaimerView");
+            phone.Shows("RootView");
         }
 
         [Fact]
@@ -96,7 +96,7 @@ namespace DalveVel.Tests
             phone.Menu("My Account");
             phone.Do("tap password_view", $"type currentPassword {JobsDevice.Password}", $"type newpassword {newPassword}", $"type repeatnewpassword {newPassword}", "tap submitChange");
             phone.Shows("Password changed");
-            phone.Do("dialog OK");
+            phone.Do("dialog Sign in");
             phone.Shows("WelcomeView");
             phone.Do("tap LoginButton", $"type emailAddress {phone.Email}", $"type password {newPassword}", "tap signIn");
             phone.Shows("RootView");

@@ -57,11 +57,19 @@ namespace DalveVel.Tests
             foreach (var command in commands)
             {
                 var screen = _device.Send(command);
-                if (screen.StartsWith("nothing called", StringComparison.Ordinal) || screen.StartsWith("cannot do", StringComparison.Ordinal)
-                    || screen.StartsWith("the dialog has no", StringComparison.Ordinal) || screen.StartsWith("no dialog", StringComparison.Ordinal))
+                var first = screen.Split('\n')[0];
+                if (Regex.IsMatch(first, "^(nothing called|cannot do|the dialog has no|no dialog)|( is disabled| has no items| takes no text)$"))
                     Fail($"step \"{command}\" failed");
             }
             return Screen;
+        }
+
+        /// <summary>Lets time pass, a second at a time, until the screen shows the text (at most a minute).</summary>
+        public void WaitFor(string text)
+        {
+            for (var i = 0; i < 60 && !Screen.Contains(text, StringComparison.Ordinal); i++)
+                Do("wait 1");
+            Shows(text);
         }
 
         /// <summary>The screen shows each text (else the test fails with the screen and the app's errors).</summary>
@@ -145,6 +153,7 @@ namespace DalveVel.Tests
             Shows("CycleLengthView");
             Do("tap button_drop", "tap twentyEight", "tap selectButton", "tap cyclelength_next");
             Shows("AllDoneView");
+            WaitFor("Next: Button \"Start using the App\"\n");
             Do("tap Next");
             Shows("RootView");
         }

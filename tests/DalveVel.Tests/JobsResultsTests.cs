@@ -39,7 +39,7 @@ namespace DalveVel.Tests
             using var phone = new JobsDevice();
             phone.Onboard(daysAgo: 12);
             phone.Do("holder test peak", "wait 25", "pick sliding_tabs 1");
-            phone.Shows("CalendarResults", "Peak");
+            phone.Shows("myinfo_predicted_fertility_level: Text \"Peak\"");
         }
 
         [Fact]
@@ -58,7 +58,7 @@ namespace DalveVel.Tests
             phone.Onboard(daysAgo: 15);
             phone.Do("tap actionButton");
             phone.Shows("AddDataView");
-            phone.Do("tap spotting", "tap sex", "tap negative", "tap addData_closeButton", "pick sliding_tabs 1");
+            phone.Do($"pick calendar {(int)DateTime.Today.DayOfWeek}", "tap spotting", "tap sex", "tap negative", "tap addData_closeButton", "pick sliding_tabs 1");
             phone.Shows("Spotting", "Sex");
         }
 
@@ -67,7 +67,7 @@ namespace DalveVel.Tests
         {
             using var phone = new JobsDevice();
             phone.Onboard(daysAgo: 25);
-            phone.Do("tap actionButton", "tap mediumPeriod");
+            phone.Do("tap actionButton", $"pick calendar {(int)DateTime.Today.DayOfWeek}", "tap mediumPeriod");
             phone.Shows("CreateCycleView");
             phone.Do("tap okButton", "tap addData_closeButton");
             phone.Shows("\"1\"");
@@ -78,7 +78,7 @@ namespace DalveVel.Tests
         {
             using var phone = new JobsDevice();
             phone.Onboard(daysAgo: 0);
-            phone.Do("tap actionButton", "tap mediumPeriod");
+            phone.Do("tap actionButton", $"pick calendar {(int)DateTime.Today.DayOfWeek}", "tap mediumPeriod");
             phone.Shows("DeleteCycleView");
             phone.Do("tap okDeleteButton");
             phone.Shows("Cycle information missing");
