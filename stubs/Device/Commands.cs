@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Android.App;
@@ -288,14 +289,14 @@ namespace DalveVel.Device
                     if ((menu.Parent as DrawerLayout)?.IsOpen == false)
                         yield break;
                     var menuLine = Line("Menu", null);
-                    menuLine.Pick = i => menu.PerformItemSelected(menu.Menu.GetItem(i).ItemId);
+                    menuLine.Pick = i => Select(menu, menu.Menu.GetItem(i));
                     yield return menuLine;
                     for (var i = 0; i < menu.Menu.Size(); i++)
                     {
                         var item = menu.Menu.GetItem(i);
                         yield return new Shown
                         {
-                            Text = item.TitleFormatted?.ToString(), View = view, Tap = () => menu.PerformItemSelected(item.ItemId),
+                            Text = item.TitleFormatted?.ToString(), View = view, Tap = () => Select(menu, item),
                             Line = $"{indent}  [{i}] {Quote(item.TitleFormatted?.ToString())}{(item.IsEnabled ? "" : " [disabled]")}",
                         };
                     }
@@ -326,6 +327,18 @@ namespace DalveVel.Device
                 foreach (var child in group.Children.ToList())
                     foreach (var shown in Walk(child, indent))
                         yield return shown;
+        }
+
+        /// <summary>
+        /// A tap on a menu item: Android hands the listener the tapped item itself, which matters where two items
+        /// share an id (the stand-in's PerformItemSelected looks the item up by id).
+        /// </summary>
+        static void Select(NavigationView menu, IMenuItem item)
+        {
+            var listener = typeof(NavigationView).GetField(nameof(NavigationView.NavigationItemSelected), BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(menu)
+                as EventHandler<NavigationView.NavigationItemSelectedEventArgs>;
+            if (item.IsEnabled)
+                listener?.Invoke(menu, new NavigationView.NavigationItemSelectedEventArgs(item));
         }
 
         sealed class CommandException : Exception

@@ -68,9 +68,9 @@ namespace DalveVel.Tests
             using var phone = new JobsDevice();
             phone.Onboard(daysAgo: 25);
             phone.Do("tap actionButton", $"pick calendar {(int)DateTime.Today.DayOfWeek}", "tap mediumPeriod");
-            phone.Shows("CreateCycleView");
-            phone.Do("tap okButton", "tap addData_closeButton");
-            phone.Shows("\"1\"");
+            phone.Shows("CreateCycleView", "within 5 days of the average");
+            phone.Do("tap UseDefaultRadioButton", "tap okButton", "tap addData_closeButton");
+            phone.Shows("cycleDayNumber: Text \"01\"");
         }
 
         [Fact]
