@@ -56,12 +56,20 @@ namespace DalveVel.Tests
         {
             foreach (var command in commands)
             {
-                var screen = _device.Send(command);
-                var first = screen.Split('\n')[0];
-                if (Regex.IsMatch(first, "^(nothing called|cannot do|the dialog has no|no dialog)|( is disabled| has no items| takes no text)$"))
+                // What the step acts on may take a moment to show (a dialog opens after a server call): look again once.
+                if (!Refused(_device.Send(command)))
+                    continue;
+                _device.Send("wait 2");
+                if (Refused(_device.Send(command)))
                     Fail($"step \"{command}\" failed");
             }
             return Screen;
+        }
+
+        static bool Refused(string screen)
+        {
+            var first = screen.Split('\n')[0];
+            return Regex.IsMatch(first, "^(nothing called|cannot do|the dialog has no|no dialog)|( is disabled| has no items| takes no text)$");
         }
 
         /// <summary>Lets time pass, a second at a time, until the screen shows the text (at most a minute).</summary>
