@@ -11,13 +11,15 @@ using DalveVel.Core.Models;
 using DalveVel.Core.ServiceKit;
 using DalveVel.Core.Services;
 using DalveVel.Core.Services.Algorithm;
-using DalveVel.Core.Services.API;
 using DalveVel.Core.Services.Bluetooth;
 using DalveVel.Core.Services.Database.Models;
+using DalveVel.Core.ViewModels;
+using DalveVel.Core.ViewModels.Parameters;
 using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Plugin;
 using MvvmCross.Plugin.Messenger;
+using MvvmCross.Views;
 using Plugin.BLE;
 using Xunit;
 
@@ -35,7 +37,10 @@ namespace DalveVel.Tests
             var ioc = Mvx.IoCProvider;
             var alerts = DispatchProxy.Create<IAlertService, Alerts>();
             ioc.RegisterSingleton(alerts);
-            ioc.RegisterSingleton<IMvxMainThreadAsyncDispatcher>(new MvxMainThreadAsyncDispatcher());
+            var dispatcher = new MvxViewDispatcher(() => (IMvxViewPresenter)Phone.Quiet.Of(typeof(IMvxViewPresenter)));
+            ioc.RegisterSingleton<IMvxViewDispatcher>(dispatcher);
+            ioc.RegisterSingleton<IMvxMainThreadAsyncDispatcher>(dispatcher);
+            // As Setup loads the BLE plugin and registers the Bluetooth services.
             new MvxPluginManager().EnsurePluginLoaded<MvvmCross.Plugins.BLE.Droid.Plugin>();
             ioc.LazyConstructAndRegisterSingleton<ILoginAssistant, LoginAssistant>();
             ioc.LazyConstructAndRegisterSingleton<ITestRecordDecoder, TestRecordDecoder>();
@@ -43,21 +48,31 @@ namespace DalveVel.Tests
             ioc.LazyConstructAndRegisterSingleton<IBluetoothDataProcessor, BlueToothDataProcessor>();
             ioc.LazyConstructAndRegisterSingleton<IBluetoothConnectionManager, BluetoothConnectionManager>();
             ioc.LazyConstructAndRegisterSingleton<ICoreCryptographyService, AndroidCoreCryptographyService>();
-            ioc.RegisterSingleton((IDataSyncService)Phone.Quiet.Of(typeof(IDataSyncService)));
 
             var userId = Guid.NewGuid().ToString();
             ioc.Resolve<IAppValues>().CurrentUser = new UserRecord("holder@test.example", "Pass-word-1", userId, 0);
             var holder = SimulatedHolder.Current = new SimulatedHolder("DV0B0077", 0x05, new byte[] { 0x00, 0x80, 0x25, 0x0B, 0x00, 0x77 });
             var completed = new SemaphoreSlim(0);
-            var token = ioc.Resolve<IMvxMessenger>().Subscribe<TestRecordsCompleteMessage>(_ => completed.Release(), MvxReference.Strong);
+            ioc.Resolve<IMvxMessenger>().Subscribe<TestRecordsCompleteMessage>(_ => completed.Release(), MvxReference.Strong);
             var manager = (BluetoothConnectionManager)ioc.Resolve<IBluetoothConnectionManager>();
             manager.InitialConnectionTimeOut = 1;
             manager.BackgroundDelayTimeOut = 1;
 
-            Assert.Equal(holder.Name, Assert.Single(await manager.SearchForAllDevicesAsync()).Name);
+            var found = await manager.SearchForAllDevicesAsync();
+            Assert.Equal(holder.Name, Assert.Single(found).Name);
 
-            Assert.True((await manager.ConnectToDeviceAsync(holder.Name)).SuccessfulConnection);
+            // The holder shows Book and Smiley (bottom right, middle right); Book alone is the wrong holder.
+            var identify = ioc.IoCConstruct<IdentifyHolderViewModel>();
+            identify.Prepare(new HolderNavigationParameters { DiscoveredDevices = found });
+            identify.SelectIconCommand.Execute((int)BluetoothDeviceFlags.BottomRightMask);
+            await identify.ConnectHolderCommand.ExecuteAsync();
+            Assert.Contains(CoreText.CT_Alert_WrongHolder_Title, Alerts.Shown);
             var data = ioc.Resolve<IAlgorithmDataProvider>();
+            Assert.Empty(data.GetDeviceList());
+
+            identify.SelectIconCommand.Execute((int)BluetoothDeviceFlags.BottomRightMask);
+            identify.SelectIconCommand.Execute((int)BluetoothDeviceFlags.MiddleRightMask);
+            await identify.ConnectHolderCommand.ExecuteAsync();
             var paired = Assert.Single(data.GetDeviceList(), d => d.IsActive);
             Assert.Equal(("0080250b0077", holder.Name, userId), (paired.DeviceId, paired.DeviceName, paired.UserId));
             Assert.True(await completed.WaitAsync(TimeSpan.FromSeconds(10)));
