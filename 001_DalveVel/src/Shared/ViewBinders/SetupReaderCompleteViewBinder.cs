@@ -1,8 +1,8 @@
 using Android.Widget;
 using DalveVel.Core.Mvvm;
 using DalveVel.Core.Mvvm.Converters;
-using DalveVel.Core.Mvvm.Controls;
 using AltaTra.Connect.Core.Helpers;
+using DalveVel.Core.ViewModels;
 
 namespace DalveVel.Shared.ViewBinders
 {

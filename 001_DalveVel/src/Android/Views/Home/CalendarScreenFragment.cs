@@ -25,8 +25,8 @@ using DalveVel.Core.Helpers;
 using DalveVel.Core.Mvvm;
 using DalveVel.Android.Views.Common;
 using DalveVel.Android.Views.Profile;
-using DalveVel.Android.Views.Profile.RecyclerView;
 using Com.Google.Android.Flexbox;
+using DalveVel.Core.ViewModels;
 
 namespace DalveVel.Android.Views.Home
 {
