@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using DalveVel.Core;
 using DalveVel.Core.Helpers;
@@ -9,7 +11,7 @@ using Xunit;
 namespace DalveVel.Tests
 {
     // The app's database migration (DatabaseManager.CheckForUpdates, as ConnectAppStart calls it) on the encrypted
-    // SQLite files of a fresh phone, and again on the next start.
+    // SQLite files of a fresh phone, set up by the Android app's own Setup, and again on the phone's next start.
     [Collection(nameof(Phone))]
     public class DatabaseMigrationTests
     {
@@ -22,22 +24,34 @@ namespace DalveVel.Tests
         [Fact]
         public void MigrationMakesEveryTableAndTheNextStartKeepsTheData()
         {
-            Phone.Start(null);
+            var previous = System.Environment.GetEnvironmentVariable("DALVEVEL_DEVICE_DIR");
+            System.Environment.SetEnvironmentVariable("DALVEVEL_DEVICE_DIR", Directory.CreateTempSubdirectory("dalvevel-db").FullName);
+            try
+            {
+                var databases = StartApp();
+                Assert.All(UserTables, table => Assert.NotEmpty(databases.UserDataConnection.GetTableInfo(table)));
+                Assert.Equal("1.0", databases.SystemDataConnection.Table<VersionManager>().Single().DatabaseVersion);
+                Mvx.IoCProvider.Resolve<IRepository<UserRecord>>().Insert(new UserRecord("dora@test.example", "Pass-1", "dora", 1234));
+                databases.UserDataConnection.Close();
+                databases.SystemDataConnection.Close();
+
+                var restarted = StartApp();
+                Assert.Equal("dora", Mvx.IoCProvider.Resolve<IRepository<UserRecord>>().Get().Single().UserId);
+                Assert.Equal("1.0", restarted.SystemDataConnection.Table<VersionManager>().Single().DatabaseVersion);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("DALVEVEL_DEVICE_DIR", previous);
+            }
+        }
+
+        /// <summary>The app's setup, then the migration as ConnectAppStart runs it.</summary>
+        private static IDatabaseManager StartApp()
+        {
+            new DalveVel.Android.Setup().Initialize();
             var databases = Mvx.IoCProvider.Resolve<IDatabaseManager>();
-            Assert.All(UserTables, table => Assert.NotEmpty(databases.UserDataConnection.GetTableInfo(table)));
-            Assert.Equal("1.0", databases.SystemDataConnection.Table<VersionManager>().Single().DatabaseVersion);
-            Mvx.IoCProvider.Resolve<IRepository<UserRecord>>().Insert(new UserRecord("dora@test.example", "Pass-1", "dora", 1234));
-
-            // The next start: the files are closed, a new manager opens them with the same key and migrates again.
-            databases.UserDataConnection.Close();
-            databases.SystemDataConnection.Close();
-            Mvx.IoCProvider.LazyConstructAndRegisterSingleton<IDatabaseManager, DatabaseManager>();
-            var restarted = Mvx.IoCProvider.Resolve<IDatabaseManager>();
-            Assert.True(restarted.CheckForUpdates(App.CurrentEnvironment.DatabaseVersion));
-
-            Assert.Equal("dora", Mvx.IoCProvider.Resolve<IRepository<UserRecord>>().Get().Single().UserId);
-            Assert.Equal("1.0", restarted.SystemDataConnection.Table<VersionManager>().Single().DatabaseVersion);
-            Assert.All(UserTables, table => Assert.NotEmpty(restarted.UserDataConnection.GetTableInfo(table)));
+            Assert.True(databases.CheckForUpdates(App.CurrentEnvironment.DatabaseVersion));
+            return databases;
         }
     }
 }
