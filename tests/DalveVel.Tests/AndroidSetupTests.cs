@@ -3,11 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Android.App;
 using DalveVel.Core;
 using DalveVel.Core.Helpers;
 using MvvmCross;
-using MvvmCross.Platforms.Android.Core;
 using MvvmCross.ViewModels;
 using Xunit;
 
@@ -21,12 +19,8 @@ namespace DalveVel.Tests
         [Fact]
         public void EveryRegisteredServiceResolvesAfterSetup()
         {
-            var setupType = typeof(DalveVel.Android.SplashScreen).Assembly.GetTypes()
-                .Single(t => !t.IsAbstract && typeof(MvxAndroidSetup).IsAssignableFrom(t));
-            var setup = (MvxAndroidSetup)Activator.CreateInstance(setupType);
-            setup.PlatformInitialize(Application.Context);
-            setup.Initialize();
-            // The app start opens the database first; that registers the repositories the services take.
+            // The app's start opens the database first (checked again here); that registers the repositories the services take.
+            Phone.Start("http://127.0.0.1:9/");
             Assert.True(Mvx.IoCProvider.Resolve<IDatabaseManager>().CheckForUpdates(App.CurrentEnvironment.DatabaseVersion));
 
             // The container keeps its registrations by type; it offers no list of them, so it is read as it is.

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using DalveVel.Core;
 using DalveVel.Core.Helpers;
@@ -24,34 +22,25 @@ namespace DalveVel.Tests
         [Fact]
         public void MigrationMakesEveryTableAndTheNextStartKeepsTheData()
         {
-            var previous = System.Environment.GetEnvironmentVariable("DALVEVEL_DEVICE_DIR");
-            System.Environment.SetEnvironmentVariable("DALVEVEL_DEVICE_DIR", Directory.CreateTempSubdirectory("dalvevel-db").FullName);
-            try
-            {
-                var databases = StartApp();
-                Assert.All(UserTables, table => Assert.NotEmpty(databases.UserDataConnection.GetTableInfo(table)));
-                Assert.Equal("1.0", databases.SystemDataConnection.Table<VersionManager>().Single().DatabaseVersion);
-                Mvx.IoCProvider.Resolve<IRepository<UserRecord>>().Insert(new UserRecord("dora@test.example", "Pass-1", "dora", 1234));
-                databases.UserDataConnection.Close();
-                databases.SystemDataConnection.Close();
+            var phone = Phone.Start("http://127.0.0.1:9/");
+            var databases = Migrated();
+            Assert.All(UserTables, table => Assert.NotEmpty(databases.UserDataConnection.GetTableInfo(table)));
+            Assert.Equal("1.0", databases.SystemDataConnection.Table<VersionManager>().Single().DatabaseVersion);
+            Mvx.IoCProvider.Resolve<IRepository<UserRecord>>().Insert(new UserRecord("dora@test.example", "Pass-1", "dora", 1234));
+            databases.UserDataConnection.Close();
+            databases.SystemDataConnection.Close();
 
-                var restarted = StartApp();
-                Assert.Equal("dora", Mvx.IoCProvider.Resolve<IRepository<UserRecord>>().Get().Single().UserId);
-                Assert.Equal("1.0", restarted.SystemDataConnection.Table<VersionManager>().Single().DatabaseVersion);
-            }
-            finally
-            {
-                System.Environment.SetEnvironmentVariable("DALVEVEL_DEVICE_DIR", previous);
-            }
+            Phone.Start("http://127.0.0.1:9/", phone);
+            var restarted = Migrated();
+            Assert.Equal("dora", Mvx.IoCProvider.Resolve<IRepository<UserRecord>>().Get().Single().UserId);
+            Assert.Equal("1.0", restarted.SystemDataConnection.Table<VersionManager>().Single().DatabaseVersion);
         }
 
-        /// <summary>The app's setup, then the migration as ConnectAppStart runs it.</summary>
-        private static IDatabaseManager StartApp()
+        /// <summary>The app's start ran the migration; it reports a failed one with this dialog.</summary>
+        private static IDatabaseManager Migrated()
         {
-            new DalveVel.Android.Setup().Initialize();
-            var databases = Mvx.IoCProvider.Resolve<IDatabaseManager>();
-            Assert.True(databases.CheckForUpdates(App.CurrentEnvironment.DatabaseVersion));
-            return databases;
+            Assert.Null(Phone.Dialog("Migration Failed"));
+            return Mvx.IoCProvider.Resolve<IDatabaseManager>();
         }
     }
 }

@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
-using DalveVel.Android.Platform_Specific;
 using DalveVel.Core.Localisation;
 using DalveVel.Core.Messages;
 using DalveVel.Core.Models;
@@ -16,17 +13,15 @@ using DalveVel.Core.Services.Database.Models;
 using DalveVel.Core.ViewModels;
 using DalveVel.Core.ViewModels.Parameters;
 using MvvmCross;
-using MvvmCross.Base;
-using MvvmCross.Plugin;
 using MvvmCross.Plugin.Messenger;
-using MvvmCross.Views;
 using Plugin.BLE;
 using Xunit;
 
 namespace DalveVel.Tests
 {
     // Setting up the holder and downloading its tests through BluetoothConnectionManager, BlueToothDataProcessor
-    // and TestRecordDecoder as Setup registers them, over the Plugin.BLE stand-in and its simulated holder.
+    // and TestRecordDecoder as Setup registers them, over the Plugin.BLE stand-in and its simulated holder; the
+    // app's alerts show as dialogs on the phone, answered as the user would.
     [Collection(nameof(Phone))]
     public class HolderTests
     {
@@ -35,20 +30,6 @@ namespace DalveVel.Tests
         {
             Phone.Start("http://127.0.0.1:9/");
             var ioc = Mvx.IoCProvider;
-            var alerts = DispatchProxy.Create<IAlertService, Alerts>();
-            ioc.RegisterSingleton(alerts);
-            var dispatcher = new MvxViewDispatcher(() => (IMvxViewPresenter)Phone.Quiet.Of(typeof(IMvxViewPresenter)));
-            ioc.RegisterSingleton<IMvxViewDispatcher>(dispatcher);
-            ioc.RegisterSingleton<IMvxMainThreadAsyncDispatcher>(dispatcher);
-            // As Setup loads the BLE plugin and registers the Bluetooth services.
-            new MvxPluginManager().EnsurePluginLoaded<MvvmCross.Plugins.BLE.Droid.Plugin>();
-            ioc.LazyConstructAndRegisterSingleton<ILoginAssistant, LoginAssistant>();
-            ioc.LazyConstructAndRegisterSingleton<ITestRecordDecoder, TestRecordDecoder>();
-            ioc.LazyConstructAndRegisterSingleton<IMvxSupport, MvxSupport>();
-            ioc.LazyConstructAndRegisterSingleton<IBluetoothDataProcessor, BlueToothDataProcessor>();
-            ioc.LazyConstructAndRegisterSingleton<IBluetoothConnectionManager, BluetoothConnectionManager>();
-            ioc.LazyConstructAndRegisterSingleton<ICoreCryptographyService, AndroidCoreCryptographyService>();
-
             var userId = Guid.NewGuid().ToString();
             ioc.Resolve<IAppValues>().CurrentUser = new UserRecord("holder@test.example", "Pass-word-1", userId, 0);
             var holder = SimulatedHolder.Current = new SimulatedHolder("DV0B0077", 0x05, new byte[] { 0x00, 0x80, 0x25, 0x0B, 0x00, 0x77 });
@@ -65,8 +46,9 @@ namespace DalveVel.Tests
             var identify = ioc.IoCConstruct<IdentifyHolderViewModel>();
             identify.Prepare(new HolderNavigationParameters { DiscoveredDevices = found });
             identify.SelectIconCommand.Execute((int)BluetoothDeviceFlags.BottomRightMask);
-            await identify.ConnectHolderCommand.ExecuteAsync();
-            Assert.Contains(CoreText.CT_Alert_WrongHolder_Title, Alerts.Shown);
+            var refused = identify.ConnectHolderCommand.ExecuteAsync();
+            await Phone.Tap(CoreText.CT_Alert_WrongHolder_Title, CoreText.CT_Alert_Common_TryAgain_Button);
+            await refused;
             var data = ioc.Resolve<IAlgorithmDataProvider>();
             Assert.Empty(data.GetDeviceList());
 
@@ -91,24 +73,9 @@ namespace DalveVel.Tests
 
             holder.PowerCycle();
             holder.TakeTest(SimulatedHolder.High);
-            for (var i = 0; i < 100 && !Alerts.Shown.Contains(CoreText.CT_Alert_HolderIssue_Caption); i++)
-                await Task.Delay(100);
+            await Phone.Tap(CoreText.CT_Alert_HolderIssue_Caption, CoreText.CT_Alert_Common_Ok_Button);
             manager.DisableBackgroundTask();
-            Assert.Contains(CoreText.CT_Alert_HolderIssue_Caption, Alerts.Shown);
             Assert.Equal(3, data.GetAllTestRecordsForUser(userId).Count);
-        }
-
-        /// <summary>Quiet dialogs that keep the caption (or first text) of each one shown.</summary>
-        public class Alerts : Phone.Quiet
-        {
-            public static readonly ConcurrentQueue<string> Shown = new ConcurrentQueue<string>();
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                if (method.Name.StartsWith("Show") && args.Length > 0)
-                    Shown.Enqueue(args[0] as string);
-                return base.Invoke(method, args);
-            }
         }
     }
 }

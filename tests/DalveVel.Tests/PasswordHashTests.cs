@@ -13,7 +13,7 @@ namespace DalveVel.Tests
 {
     // Sign-in sends the e-mail and the password as SHA-1 hashes (Base64 of the 20 bytes) made by the
     // registered hash service; the account server compares them with what it stored.
-    [Collection("Phone")]
+    [Collection(nameof(Phone))]
     public class PasswordHashTests
     {
         [Fact]

@@ -17,9 +17,8 @@ namespace DalveVel.Tests
         [Fact]
         public void LastPeriodAndCycleLengthMakeOneCycleThatTheCalendarShows()
         {
-            NavigationStartTests.FreshPhone();
-            NavigationStartTests.Launch();
-            NavigationStartTests.SignIn();
+            Phone.Start("http://127.0.0.1:9/");
+            Phone.SignIn();
             var start = SystemDate.Today.AddDays(-10).AddHours(12);
             var dayNo = start.ConvertDateToDayNumber();
             var profile = Mvx.IoCProvider.Resolve<IProfileService>();

@@ -1,21 +1,18 @@
-using DalveVel.Core;
 using DalveVel.Core.Helpers.Validators;
 using DalveVel.Core.Models;
 using MvvmCross;
-using MvvmCross.IoC;
 using Xunit;
 
 namespace DalveVel.Tests
 {
     // The account screens check e-mail and password with the validators CommonSetup registers.
-    [Collection("Phone")]
+    [Collection(nameof(Phone))]
     public class ValidatorTests
     {
         [Fact]
         public void EmailAndPasswordValidatorsAcceptOnlyWellFormedValues()
         {
-            Mvx.IoCProvider = new MvxIoCProvider();
-            CommonSetup.Initialise();
+            Phone.Start("http://127.0.0.1:9/");
             var email = Mvx.IoCProvider.Resolve<IEmailValidator>();
             var password = Mvx.IoCProvider.Resolve<IPasswordValidator>();
 
