@@ -3,13 +3,19 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
 using Android.Views;
+using AndroidX.Fragment.App;
 using DalveVel.Core;
 using DalveVel.Core.Helpers;
 using DalveVel.Core.Services.API;
 using DalveVel.Core.Services.Database.Models;
+using DalveVel.Core.ViewModels;
+using DalveVel.Core.ViewModels.Home;
+using DalveVel.Core.ViewModels.Profile;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android.Core;
@@ -36,10 +42,56 @@ namespace DalveVel.Tests
         {
             var activityType = AppAssembly.GetTypes().Single(t => t.Name == name && typeof(MvxActivity).IsAssignableFrom(t));
             StartApp();
-            // The view model the views container shows in this activity; navigated to as the app does, with a parameter where it takes one.
+            // The view model the views container shows in this activity.
             var views = Mvx.IoCProvider.Resolve<IMvxViewsContainer>();
-            var viewModelType = typeof(App).Assembly.GetTypes()
-                .First(t => !t.IsAbstract && typeof(IMvxViewModel).IsAssignableFrom(t) && views.GetViewType(t) == activityType);
+            var activity = Show(typeof(App).Assembly.GetTypes().First(t => !t.IsAbstract && typeof(IMvxViewModel).IsAssignableFrom(t) && views.GetViewType(t) == activityType));
+            Assert.IsType(activityType, activity);
+            Looper.MainLooper.Invoke(() => { AssertControls(activity); activity.Finish(); });
+            Looper.MainLooper.WaitIdle();
+        }
+
+        // The fragments, in the screens that hold them: the home screen's results pager (today, calendar, compare),
+        // the add-data week pages, the cycle-length choices; the dialogs over the home screen.
+        [Fact]
+        public void FragmentsInflateEveryControlTheyLookUp()
+        {
+            StartApp();
+            var seen = new List<Fragment>();
+            // The fragments a screen shows now, each with its view and the controls it reads.
+            void Collect(Activity host) => Looper.MainLooper.Invoke(() =>
+            {
+                foreach (var fragment in ((FragmentActivity)host).SupportFragmentManager.Fragments.Where(f => !(f is DialogFragment)))
+                {
+                    Assert.True(fragment.View != null, fragment.GetType().Name + " has no view");
+                    AssertControls(fragment);
+                }
+                seen.AddRange(((FragmentActivity)host).SupportFragmentManager.Fragments);
+            });
+
+            var root = Show(typeof(AndroidRootViewModel));
+            Collect(root);
+            foreach (var dialogType in AppAssembly.GetTypes().Where(t => !t.IsAbstract && typeof(DialogFragment).IsAssignableFrom(t)))
+                Looper.MainLooper.Invoke(() => ((DialogFragment)Activator.CreateInstance(dialogType)).Show(((FragmentActivity)root).SupportFragmentManager, dialogType.Name));
+            Assert.True(Looper.MainLooper.WaitIdle());
+            Assert.Empty(Looper.UnhandledErrors);
+            Collect(root);
+            Collect(Show(typeof(AddDataViewModel)));
+            var cycleLength = (MvxActivity<ProfileCycleLengthViewModel>)Show(typeof(ProfileCycleLengthViewModel));
+            foreach (var key in new[] { 21, 30, 0 })
+            {
+                Looper.MainLooper.Invoke(() => cycleLength.ViewModel.SelectedLength = cycleLength.ViewModel.CycleLengths.Single(l => l.Key == key));
+                Assert.True(Looper.MainLooper.WaitIdle());
+                Collect(cycleLength);
+            }
+
+            Assert.Empty(Looper.UnhandledErrors);
+            var fragmentTypes = AppAssembly.GetTypes().Where(t => !t.IsAbstract && typeof(Fragment).IsAssignableFrom(t)).ToList();
+            Assert.Empty(fragmentTypes.Except(seen.Select(f => f.GetType())).Select(t => t.Name));
+        }
+
+        /// <summary>Navigates as the app does (with a parameter where the view model takes one) and waits until the phone has shown the activity.</summary>
+        static Activity Show(Type viewModelType)
+        {
             var parameterType = viewModelType.GetInterfaces()
                 .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMvxViewModel<>))?.GetGenericArguments()[0];
             var resumed = new List<Activity>();
@@ -51,33 +103,31 @@ namespace DalveVel.Tests
                 var navigation = Mvx.IoCProvider.Resolve<IMvxNavigationService>();
                 var shown = parameterType == null
                     ? navigation.Navigate(viewModelType)
-                    : (System.Threading.Tasks.Task<bool>)typeof(IMvxNavigationService).GetMethods()
+                    : (Task<bool>)typeof(IMvxNavigationService).GetMethods()
                         .Single(m => m.Name == nameof(IMvxNavigationService.Navigate) && m.GetGenericArguments().Length == 1 && m.GetParameters()[0].ParameterType == typeof(Type))
                         .MakeGenericMethod(parameterType)
-                        .Invoke(navigation, new[] { viewModelType, parameterType == typeof(string) ? "" : Activator.CreateInstance(parameterType), null, default(System.Threading.CancellationToken) });
+                        .Invoke(navigation, new[] { viewModelType, parameterType == typeof(string) ? "" : Activator.CreateInstance(parameterType), null, default(CancellationToken) });
                 Assert.True(shown.Wait(10000) && shown.Result, viewModelType.Name + " was not shown");
                 Assert.True(Looper.MainLooper.WaitIdle());
                 Assert.Empty(Looper.UnhandledErrors);
-                var activity = Assert.Single(resumed, a => a.GetType() == activityType);
-
-                // The controls the view reads (a lookup of a wrong type throws here).
-                var missing = new List<string>();
-                Looper.MainLooper.Invoke(() =>
-                {
-                    // (BaseActivity's help button is optional: a layout may have none.)
-                    foreach (var property in activityType.GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                                 .Where(p => p.DeclaringType.Assembly == AppAssembly && !p.DeclaringType.IsGenericType && typeof(View).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0))
-                        if (property.GetValue(activity) == null)
-                            missing.Add(property.Name);
-                    activity.Finish();
-                });
-                Assert.True(missing.Count == 0, name + " lacks " + string.Join(", ", missing));
-                Looper.MainLooper.WaitIdle();
+                return Assert.Single(resumed);
             }
             finally
             {
                 global::Android.App.Phone.ActivityStateChanged -= record;
             }
+        }
+
+        /// <summary>
+        /// Every control the view reads is there (a lookup of a wrong type throws here). BaseActivity's help button is
+        /// optional: a layout may have none.
+        /// </summary>
+        static void AssertControls(object view)
+        {
+            var missing = view.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.DeclaringType.Assembly == AppAssembly && !p.DeclaringType.IsGenericType && typeof(View).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0)
+                .Where(p => p.GetValue(view) == null).Select(p => p.Name).ToList();
+            Assert.True(missing.Count == 0, view.GetType().Name + " lacks " + string.Join(", ", missing));
         }
 
         /// <summary>
