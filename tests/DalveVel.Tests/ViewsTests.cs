@@ -16,6 +16,8 @@ using DalveVel.Core.Services.Database.Models;
 using DalveVel.Core.ViewModels;
 using DalveVel.Core.ViewModels.Home;
 using DalveVel.Core.ViewModels.Profile;
+using DalveVel.Android;
+using DalveVel.Android.Views.Profile;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android.Core;
@@ -29,7 +31,7 @@ namespace DalveVel.Tests
     // Every screen of the app, shown as the app shows it (navigation service, Android presenter, the phone starting
     // the activity): its layout inflates and every control the view looks up is there and of the type it expects.
     [Collection(nameof(Phone))]
-    public class ViewsTests
+    public class ViewsTests : IDisposable
     {
         static readonly Assembly AppAssembly = typeof(DalveVel.Android.SplashScreen).Assembly;
 
@@ -46,7 +48,14 @@ namespace DalveVel.Tests
             var views = Mvx.IoCProvider.Resolve<IMvxViewsContainer>();
             var activity = Show(typeof(App).Assembly.GetTypes().First(t => !t.IsAbstract && typeof(IMvxViewModel).IsAssignableFrom(t) && views.GetViewType(t) == activityType));
             Assert.IsType(activityType, activity);
-            Looper.MainLooper.Invoke(() => { AssertControls(activity); activity.Finish(); });
+            Looper.MainLooper.Invoke(() => AssertControls(activity));
+        }
+
+        /// <summary>The screens shown are closed again, so the next test finds the phone as it was.</summary>
+        public void Dispose()
+        {
+            foreach (var activity in global::Android.App.Phone.Activities.Reverse())
+                activity.Finish();
             Looper.MainLooper.WaitIdle();
         }
 
@@ -76,10 +85,18 @@ namespace DalveVel.Tests
             Assert.Empty(Looper.UnhandledErrors);
             Collect(root);
             Collect(Show(typeof(AddDataViewModel)));
-            var cycleLength = (MvxActivity<ProfileCycleLengthViewModel>)Show(typeof(ProfileCycleLengthViewModel));
-            foreach (var key in new[] { 21, 30, 0 })
+            // A length is chosen as the user does: the drop-down opens the list, a length is checked and selected.
+            var cycleLength = (FragmentActivity)Show(typeof(ProfileCycleLengthViewModel));
+            foreach (var choice in new[] { Resource.Id.twentyOne, Resource.Id.thirty, Resource.Id.dontKnow })
             {
-                Looper.MainLooper.Invoke(() => cycleLength.ViewModel.SelectedLength = cycleLength.ViewModel.CycleLengths.Single(l => l.Key == key));
+                Looper.MainLooper.Invoke(() => cycleLength.FindViewById(Resource.Id.button_drop).PerformClick());
+                Assert.True(Looper.MainLooper.WaitIdle());
+                Looper.MainLooper.Invoke(() =>
+                {
+                    var list = cycleLength.SupportFragmentManager.Fragments.OfType<CycleLengthListFragment>().Last().View;
+                    list.FindViewById(choice).PerformClick();
+                    list.FindViewById(Resource.Id.selectButton).PerformClick();
+                });
                 Assert.True(Looper.MainLooper.WaitIdle());
                 Collect(cycleLength);
             }

@@ -51,9 +51,9 @@ namespace DalveVel.Android.Views.Profile
                 RadioButton radioButton = (RadioButton) view.FindViewById(checkedId);
                 if (radioButton is not null)
                 {
-                    // This is looked up on the host activity, not this dialog, so the activity
-                    // layout must hold a TextView with this id. The ! means a missing one throws.
-                    Activity.FindViewById<TextView>(Resource.Id.twentyOne)!.Text = radioButton.Text;
+                    // The chosen text goes to the host activity's drop-down text, whose change
+                    // the host reads as the selected length. The ! means a missing one throws.
+                    Activity.FindViewById<TextView>(Resource.Id.txt_dropdown)!.Text = radioButton.Text;
                 }
                 Dismiss();
             };
