@@ -65,8 +65,8 @@ namespace AndroidX.Fragment.App
 
         internal virtual void DestroyView()
         {
-            View?.Parent?.RemoveView(View);
             OnDestroyView();
+            View?.Parent?.RemoveView(View);
             View = null;
         }
     }
@@ -192,8 +192,10 @@ namespace AndroidX.Fragment.App
 
         internal void DispatchState(int state)
         {
+            // Going down, the fragments added last (pages inside other fragments' views) go first.
+            var fragments = state < _hostState ? _fragments.AsEnumerable().Reverse().ToList() : _fragments.ToList();
             _hostState = state;
-            foreach (var fragment in _fragments.ToList()) MoveToState(fragment, state);
+            foreach (var fragment in fragments) MoveToState(fragment, state);
         }
 
         internal void MoveToState(Fragment f, int target)
