@@ -148,18 +148,13 @@ namespace DalveVel.Tests
         }
 
         /// <summary>
-        /// The app as the splash screen brings it up (the app's Setup), on a fresh phone, its databases made, a user
-        /// signed in (stored by the app's user service, as sign-in does) and today selected (as the home screen does).
+        /// The app as the launcher brings it up on a fresh phone, a user signed in (stored by the app's user service,
+        /// as sign-in does) and today selected (as the home screen does).
         /// </summary>
         static void StartApp()
         {
-            System.Environment.SetEnvironmentVariable("DALVEVEL_DEVICE_DIR", Directory.CreateTempSubdirectory("dalvevel-views").FullName);
-            System.Environment.SetEnvironmentVariable("DALVEVEL_SERVER_URL", "http://127.0.0.1:9/");
-            var setup = (MvxAndroidSetup)Activator.CreateInstance(AppAssembly.GetTypes().Single(t => !t.IsAbstract && typeof(MvxAndroidSetup).IsAssignableFrom(t)));
-            setup.PlatformInitialize(Application.Context);
-            setup.Initialize();
-            Mvx.IoCProvider.Resolve<IDatabaseManager>().CheckForUpdates(App.CurrentEnvironment.DatabaseVersion);
-            Assert.True(Mvx.IoCProvider.Resolve<IUserService>().CreateNewUser(new UserRecord("dana@test.example", "Views-pass-1", Guid.NewGuid().ToString(), 0)));
+            Phone.Start("http://127.0.0.1:9/");
+            Phone.SignIn();
             App.SelectedDate = SystemDate.Today;
         }
     }
