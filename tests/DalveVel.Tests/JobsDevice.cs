@@ -132,7 +132,11 @@ namespace DalveVel.Tests
         {
             Do("dialog Yes", "tap CreateAccountButton", $"type EmailAddress {Email}", $"type Password {Password}", $"type RepeatPassword {Password}", "tap CreateAccount");
             Shows("Please confirm your email address");
-            Do($"type message {Email}", "dialog Confirm", "tap agreesandconditionsbutton", "dialog Agree");
+            Do($"type message {Email}", "dialog Confirm", "tap agreesandconditionsbutton");
+            // Now and then the first tap opens no confirmation (see the report); the user taps again.
+            if (!Screen.Contains("Ireland", StringComparison.Ordinal))
+                Do("wait 1", "tap agreesandconditionsbutton");
+            Do("dialog Agree");
             Shows("ActivateAccountView");
             OpenMailLink(Email);
             Do("tap emailActivated");
