@@ -3,7 +3,6 @@
 // its own process with a fresh data folder. A step's screen is what the device prints after it.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -22,21 +21,23 @@ namespace DalveVel.Tests
         readonly WebApplication _servers;
         readonly StringWriter _mail = new StringWriter();
         readonly TextWriter _mailWriter;
+        readonly List<string> _phoneDirs = new List<string>();
         DeviceProcess _device;
 
         /// <summary>Starts the servers and switches the phone on (prepare fills the data folder first, as an older app would have).</summary>
-        public JobsDevice(Action<string> prepare = null, IEnumerable<string> breachedHashes = null)
+        public JobsDevice(Action<string> prepare = null)
         {
             var dll = DeviceDll();
             _mailWriter = TextWriter.Synchronized(_mail);
-            _servers = DalveVelServers.Start(0, breachedHashes, _mailWriter);
+            _servers = DalveVelServers.Start(0, null, _mailWriter);
             DataDir = Directory.CreateTempSubdirectory("dalvevel-job-").FullName;
+            _phoneDirs.Add(DataDir);
             prepare?.Invoke(DataDir);
             _device = DeviceProcess.Start(dll, DataDir, _servers.BaseUrl());
         }
 
         public string DataDir { get; }
-        public string Email { get; set; } = "jo." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+        public string Email { get; } = "jo." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
         public string Screen => _device.Screen;
         public string Mails { get { lock (_mailWriter) return _mail.ToString(); } }
 
@@ -100,7 +101,8 @@ namespace DalveVel.Tests
         public void NewPhone()
         {
             _device.Dispose();
-            _device = DeviceProcess.Start(DeviceDll(), Directory.CreateTempSubdirectory("dalvevel-job-").FullName, _servers.BaseUrl());
+            _phoneDirs.Add(Directory.CreateTempSubdirectory("dalvevel-job-").FullName);
+            _device = DeviceProcess.Start(DeviceDll(), _phoneDirs[^1], _servers.BaseUrl());
         }
 
         /// <summary>Opens the link of the last mail sent to the address, as the user does in a browser.</summary>
@@ -186,7 +188,8 @@ namespace DalveVel.Tests
             _device?.Dispose();
             _servers.StopAsync().Wait();
             ((IDisposable)_servers).Dispose();
-            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+            foreach (var dir in _phoneDirs)
+                try { Directory.Delete(dir, true); } catch (IOException) { }
         }
     }
 }
