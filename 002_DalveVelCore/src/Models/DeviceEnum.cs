@@ -4,7 +4,8 @@ namespace DalveVel.Core.Models
     {
         IOS = 0,
         Android,
-        Analyser,
+        // The Android app's own Setup sets this; the code's Android-only menus and popups take it as Android.
+        Analyser = Android,
         Phone
     }
 }

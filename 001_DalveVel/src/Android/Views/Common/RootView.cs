@@ -171,9 +171,9 @@ namespace DalveVel.Android.Views.Common
         private void NavigationView_NavigationItemSelected(object sender, NavigationView.NavigationItemSelectedEventArgs e)
         {
             var items = this.ViewModel.MainMenuViewModel.MenuItems;
-            var tabLayout = FindViewById<Google.Android.Material.Tabs.TabLayout>(Resource.Id.tabLayout);
-            // Items are matched by caption text, so renaming a caption changes the routing; tab
-            // order is today, calendar, compare.
+            var tabLayout = FindViewById<Google.Android.Material.Tabs.TabLayout>(Resource.Id.sliding_tabs);
+            // Items are matched by caption text, so renaming a caption changes the routing; the tabs
+            // are the results pager's (today, calendar, compare).
             if (e.MenuItem.TitleFormatted.ToString().ToLower().Contains("today"))
             {
                 tabLayout.GetTabAt(0).Select();
