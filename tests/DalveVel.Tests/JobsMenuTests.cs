@@ -65,14 +65,15 @@ namespace DalveVel.Tests
             phone.Shows("ContactHelplineView", "0000 000 0000");
         }
 
-        [Fact(Skip = "Not reachable as committed: Setup sets App.DeviceType = DeviceEnum.Analyser, and MainMenuViewModel adds 'Update my account' (and Today/Calendar/Compare) only for DeviceEnum.Android, so the drawer has no such item")]
+        [Fact]
         public void Update_account_syncs_now_and_shows_the_time()
         {
             using var phone = new JobsDevice();
             phone.Onboard();
             phone.Menu("Update my account");
-            phone.Do("tap toolbar");
-            phone.Shows("Last updated " + DateTime.Now.ToString("dd MMM yyyy"));
+            phone.ShowsNot("== dialog");
+            phone.Do("wait 1");
+            phone.Shows("\"Last updated " + DateTime.Now.ToString("dd MMM yyyy"));
         }
     }
 }
