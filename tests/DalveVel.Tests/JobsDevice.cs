@@ -136,8 +136,8 @@ namespace DalveVel.Tests
             Shows("Please confirm your email address");
             Do($"type message {Email}", "dialog Confirm", "tap agreesandconditionsbutton");
             // Now and then the first tap opens no confirmation (see the report); the user taps again.
-            if (!Screen.Contains("Ireland", StringComparison.Ordinal))
-                Do("wait 1", "tap agreesandconditionsbutton");
+            for (var i = 0; i < 3 && !Screen.Contains("Text \"Ireland\"", StringComparison.Ordinal); i++)
+                Do("wait 3", "tap agreesandconditionsbutton");
             Do("dialog Agree");
             Shows("ActivateAccountView");
             OpenMailLink(Email);
