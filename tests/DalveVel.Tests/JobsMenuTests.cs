@@ -6,6 +6,8 @@ using Xunit;
 
 namespace DalveVel.Tests
 {
+    // One phone at a time: the jobs wait on the app as a user would, and several phones at once slow each other.
+    [Collection("Jobs")]
     public class JobsMenuTests
     {
         [Fact]

@@ -4,6 +4,8 @@ using Xunit;
 
 namespace DalveVel.Tests
 {
+    // One phone at a time: the jobs wait on the app as a user would, and several phones at once slow each other.
+    [Collection("Jobs")]
     public class JobsResultsTests
     {
         [Fact]
@@ -62,7 +64,7 @@ namespace DalveVel.Tests
             phone.Shows("Spotting", "Sex");
         }
 
-        [Fact(Skip = "Waits on the Android layout: create_cycle.xml declares UseDefaultRadioButton/UseCustomRadioButton as RadioButton, whose default binding is Checked (as in MvvmCross), so the binder's command bindings never take a tap and the OK button never shows; with Button elements (the view types them as Button) this test passes")]
+        [Fact]
         public void Create_cycle_when_a_new_period_starts()
         {
             using var phone = new JobsDevice();
