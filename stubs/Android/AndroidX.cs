@@ -211,6 +211,7 @@ namespace AndroidX.ViewPager.Widget
         PagerAdapter _adapter;
         readonly List<Java.Lang.Object> _items = new List<Java.Lang.Object>();
         int _current;
+        bool _firstLayout = true;
 
         public ViewPager(Context context) : base(context) { }
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -239,6 +240,8 @@ namespace AndroidX.ViewPager.Widget
                 {
                     _adapter.Observers.Add(DataSetChanged);
                     Populate();
+                    _firstLayout = true;
+                    LayOutSoon();
                 }
                 AdapterChanged?.Invoke();
             }
@@ -257,8 +260,31 @@ namespace AndroidX.ViewPager.Widget
             if (item == _current) return;
             _current = item;
             ShowCurrent();
-            PageScrolled?.Invoke(this, new PageScrolledEventArgs(item, 0, 0));
             PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
+            // Before its first layout the pager only notes the page; that layout reports the scroll to it.
+            if (!_firstLayout) PageScrolled?.Invoke(this, new PageScrolledEventArgs(item, 0, 0));
+        }
+
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            _firstLayout = true;
+            LayOutSoon();
+        }
+
+        /// <summary>
+        /// The first layout after an adapter is set or the pager joins a window (the next pass of the main
+        /// thread) scrolls to the current page, which reports PageScrolled for it, as on Android.
+        /// </summary>
+        void LayOutSoon()
+        {
+            if (!IsAttachedToWindow) return;
+            new Android.OS.Handler().Post(() =>
+            {
+                if (!_firstLayout || !IsAttachedToWindow || _adapter == null || _current >= _items.Count) return;
+                _firstLayout = false;
+                PageScrolled?.Invoke(this, new PageScrolledEventArgs(_current, 0, 0));
+            });
         }
 
         void Populate()
