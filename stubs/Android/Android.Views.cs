@@ -96,6 +96,8 @@ namespace Android.Views
             return y;
         }
 
+        public bool HasOnClickListeners => Click != null;
+
         public bool PerformClick()
         {
             if (!Enabled) return false;

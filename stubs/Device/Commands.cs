@@ -250,10 +250,12 @@ namespace DalveVel.Device
             if (view == null || view.Visibility != ViewStates.Visible)
                 yield break;
             var id = IdName(view);
-            var state = view.Enabled ? "" : " [disabled]";
+            // The accessibility tree shows a view's content description.
+            var described = !string.IsNullOrEmpty(view.ContentDescription);
+            var state = (described ? $" (desc {Quote(view.ContentDescription)})" : "") + (view.Enabled ? "" : " [disabled]");
             Shown Line(string kind, string text, string more = "") => new Shown
             {
-                Id = id, Text = text, View = view, Tap = () => view.PerformClick(),
+                Id = id, Text = text, View = view, Tap = () => Touch(view),
                 Line = $"{indent}{(id == null ? "" : id + ": ")}{kind}{(text == null ? "" : " " + Quote(text))}{more}{state}",
             };
             switch (view)
@@ -265,7 +267,7 @@ namespace DalveVel.Device
                     yield return Line("EditText", field.Text, string.IsNullOrEmpty(field.Hint) ? "" : $" (hint {Quote(field.Hint)})");
                     break;
                 case TextView label:
-                    if (id != null || !string.IsNullOrEmpty(label.Text))
+                    if (id != null || described || !string.IsNullOrEmpty(label.Text))
                         yield return Line(view is Button ? "Button" : "Text", label.Text);
                     break;
                 case ProgressBar progress:
@@ -311,15 +313,20 @@ namespace DalveVel.Device
                     yield break;
                 case ImageView _:
                 case SkiaSharp.Views.Android.SKCanvasView _:
-                    if (id != null)
+                    if (id != null || described)
                         yield return Line(view.GetType().Name, null);
                     break;
                 case ViewGroup _:
-                    if (id != null)
-                        yield return new Shown { Id = id, View = view, Tap = () => view.PerformClick() };
+                    // A group that takes taps is a row the user can touch.
+                    if (id != null && view.HasOnClickListeners)
+                        yield return Line("Row", null);
+                    else if (described)
+                        yield return Line(view.GetType().Name, null);
+                    else if (id != null)
+                        yield return new Shown { Id = id, View = view, Tap = () => Touch(view) };
                     break;
                 default:
-                    if (id != null)
+                    if (id != null || described)
                         yield return Line(view.GetType().Name, null);
                     break;
             }
@@ -327,6 +334,18 @@ namespace DalveVel.Device
                 foreach (var child in group.Children.ToList())
                     foreach (var shown in Walk(child, indent))
                         yield return shown;
+        }
+
+        /// <summary>
+        /// A touch goes to the view, or where it takes no clicks (no click handler, not a button or a field), to its
+        /// nearest ancestor that does, as on Android.
+        /// </summary>
+        static void Touch(View view)
+        {
+            var target = view;
+            while (target != null && !(target.HasOnClickListeners || target is Button || target is EditText))
+                target = target.Parent;
+            (target ?? view).PerformClick();
         }
 
         /// <summary>
