@@ -17,6 +17,8 @@ namespace DalveVel.Tests
             phone.Onboard(daysAgo: 5);
             phone.Menu("My cycle");
             phone.Shows("MyCycleInformationView", "28 days", DateTime.Today.AddDays(-5).ToString("MMMM, dd"));
+            phone.Do("tap currentCycleDescriptionText", "tap button_drop", "tap thirty", "tap selectButton", "tap cyclelength_next");
+            phone.Shows("MyCycleInformationView", "currentCycleDescriptionText: Text \"30 days\"");
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 // Jobs of the holder set-up, the profile and the results screens, driven on the stand-in phone (see JobsDevice).
 using System;
+using DalveVel.Core.Helpers;
 using Xunit;
 
 namespace DalveVel.Tests
@@ -42,15 +43,25 @@ namespace DalveVel.Tests
             phone.Onboard(daysAgo: 12);
             phone.Do("holder test peak", "wait 25", "pick sliding_tabs 1");
             phone.Shows("myinfo_predicted_fertility_level: Text \"Peak\"");
+            // The tabs stay on the screen on every page, with the help of the page shown.
+            phone.Do("tap calendarCompareHelp");
+            phone.Shows("nextTestDayDescription");
+            phone.Do("tap closeButton", "pick sliding_tabs 2", "tap calendarCompareHelp");
+            phone.Shows("firstDayPeakDescription");
+            phone.Do("tap closeButton", "pick sliding_tabs 0");
+            phone.Shows("cycleDayNumber: Text \"13\"");
+            phone.ShowsNot("calendarCompareHelp");
+            phone.ShowsNot("selectTodayButton");
         }
 
         [Fact]
         public void Compare_shows_the_current_cycle()
         {
             using var phone = new JobsDevice();
-            phone.Onboard();
+            phone.Onboard(daysAgo: 5);
             phone.Do("pick sliding_tabs 2");
-            phone.Shows("Current cycle");
+            var start = DateTime.Today.AddDays(-5);
+            phone.Shows($"(desc \"Index: 0 DATE_RANGE:{start.ToDate(true)} - {start.AddDays(27).ToDate(true)} ");
         }
 
         [Fact]
@@ -60,7 +71,8 @@ namespace DalveVel.Tests
             phone.Onboard(daysAgo: 15);
             phone.Do("tap actionButton");
             phone.Shows("AddDataView");
-            phone.Do($"pick calendar {(int)DateTime.Today.DayOfWeek}", "tap spotting", "tap sex", "tap negative", "tap addData_closeButton", "pick sliding_tabs 1");
+            phone.Shows("date: Text \"Today\"");
+            phone.Do("tap spotting", "tap sex", "tap negative", "tap addData_closeButton", "pick sliding_tabs 1");
             phone.Shows("Spotting", "Sex");
         }
 
