@@ -66,8 +66,7 @@ namespace DalveVel.Android.BroadcastReceivers
             return null;
         }
 
-        // Needs NotificationRecord to be non-null; with no stored record, reading TestDayTime
-        // throws.
+        // Does nothing for a day record when no NotificationRecord is stored.
         void AddTestDayNotification(DayRecord dayRecord, int index, List<int> indexList)
         {
             if (indexList == null)
@@ -76,7 +75,7 @@ namespace DalveVel.Android.BroadcastReceivers
             }
 
             var notificationData = NotificationRecord;
-            if (dayRecord == null)
+            if (dayRecord == null || notificationData == null)
             {
                 return;
             }
