@@ -22,6 +22,8 @@ namespace DalveVel.Android.CustomControls
     {
         List<CycleViewModel> _cycles;
 
+        readonly List<View> _separators = new List<View>();
+
         public List<CompareItemCanvasView> CompareItemCanvasViews { get; set; } = new List<CompareItemCanvasView>();
 
         public CompareView(Context context) : base(context)
@@ -39,6 +41,14 @@ namespace DalveVel.Android.CustomControls
         /// </summary>
         void RemovePreviousCompareItems()
         {
+            foreach (var separator in _separators)
+            {
+                RemoveView(separator);
+                separator.Dispose();
+            }
+
+            _separators.Clear();
+
             if (CompareItemCanvasViews is null)
                 return;
 
@@ -147,6 +157,7 @@ namespace DalveVel.Android.CustomControls
 
             separatorLine.SetBackgroundColor(Color.Gray);
             AddView(separatorLine);
+            _separators.Add(separatorLine);
         }
 
         public List<CycleViewModel> Cycles
