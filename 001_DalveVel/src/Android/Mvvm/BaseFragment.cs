@@ -58,6 +58,19 @@ namespace DalveVel.Android.Mvvm
             _messenger.Publish(new MinuteUpdateMessage(this));
         }
 
+        public override void OnDestroyView()
+        {
+            if (_minuteTimer != null)
+            {
+                _minuteTimer.Elapsed -= MinuteTimerOnElapsed;
+                _minuteTimer.Stop();
+                _minuteTimer.Dispose();
+                _minuteTimer = null;
+            }
+
+            base.OnDestroyView();
+        }
+
         public override void OnPause()
         {
             var bleConnectionManager = Mvx.IoCProvider.Resolve<IBluetoothConnectionManager>();
