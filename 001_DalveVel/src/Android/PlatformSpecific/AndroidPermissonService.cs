@@ -58,9 +58,7 @@ public class AndroidPermissonService : ContextCompat, IPermissions
             }
             else
             {
-                // When nav is null this returns null, not a Task, so callers that await the result
-                // must pass a callback.
-                return this.searchForHolder?.Invoke();
+                return this.searchForHolder?.Invoke() ?? Task.CompletedTask;
             }
         }
         else
@@ -78,7 +76,7 @@ public class AndroidPermissonService : ContextCompat, IPermissions
             }
             else
             {
-                return this.searchForHolder?.Invoke();
+                return this.searchForHolder?.Invoke() ?? Task.CompletedTask;
             }
         }
 
