@@ -22,6 +22,8 @@ using DalveVel.Core.Services;
 public class AndroidAlertService : IAlertService
 {
     private ProgressDialog _loadingSpinner;
+    private readonly object _spinnerLock = new object();
+    private int _spinnerRequest;
 
     public AndroidAlertService()
     {
@@ -124,9 +126,11 @@ public class AndroidAlertService : IAlertService
         return tcs.Task;
     }
 
-    public Task<bool> ShowError(string caption, string title = "Error", System.Action completionHandler = null)
+    public async Task<bool> ShowError(string caption, string title = "Error", System.Action completionHandler = null)
     {
-        return Show(title, caption, CoreText.CT_Alert_Common_Ok_Button);
+        var result = await Show(title, caption, CoreText.CT_Alert_Common_Ok_Button);
+        completionHandler?.Invoke();
+        return result;
     }
 
     /// <summary>
@@ -136,14 +140,24 @@ public class AndroidAlertService : IAlertService
     {
         // Make sure we've closed the current busy indicator
         this.HideBusyIndicator();
+        int request;
+        lock (this._spinnerLock)
+        {
+            request = ++this._spinnerRequest;
+        }
 
         var uiAction = new Action(() =>
         {
-            var topActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
-            this._loadingSpinner = new ProgressDialog(topActivity.Activity);
-            this._loadingSpinner.SetTitle(optionalMessage);
-            this._loadingSpinner.SetCancelable(false);
-            this._loadingSpinner.Show();
+            lock (this._spinnerLock)
+            {
+                if (request != this._spinnerRequest)
+                    return;
+                var topActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
+                this._loadingSpinner = new ProgressDialog(topActivity.Activity);
+                this._loadingSpinner.SetTitle(optionalMessage);
+                this._loadingSpinner.SetCancelable(false);
+                this._loadingSpinner.Show();
+            }
         });
         Mvx.IoCProvider.Resolve<IMvxMainThreadAsyncDispatcher>().ExecuteOnMainThreadAsync(uiAction);
         return Task.CompletedTask;
@@ -174,10 +188,16 @@ public class AndroidAlertService : IAlertService
     {
         // This value is not used.
         var topActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
-        if (this._loadingSpinner != null)
+        ProgressDialog spinner;
+        lock (this._spinnerLock)
         {
-            this._loadingSpinner.Dismiss();
+            this._spinnerRequest++;
+            spinner = this._loadingSpinner;
             this._loadingSpinner = null;
+        }
+        if (spinner != null)
+        {
+            spinner.Dismiss();
         }
     }
 
