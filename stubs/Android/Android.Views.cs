@@ -140,6 +140,8 @@ namespace Android.Views
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { MeasuredWidth = measuredWidth; MeasuredHeight = measuredHeight; }
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) => SetMeasuredDimension(Width, Height);
 
+        public bool Post(Action action) => new Handler().Post(action);
+
         public void RequestLayout() { if (IsAttachedToWindow) LayoutChange?.Invoke(this, new LayoutChangeEventArgs()); }
         public void ForceLayout() => RequestLayout();
 

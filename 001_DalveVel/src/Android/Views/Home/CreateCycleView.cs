@@ -51,12 +51,16 @@ namespace DalveVel.Android.Views.Home
             // screen.
             HostDivider.LayoutParameters.Height = (int)DeviceDisplay.MainDisplayInfo.Height / 3;
             //Change layout in case messages overlap the OK Button
-            if (CycleMinimumLength.GetY() + CycleMinimumLength.Height > OkButton.GetY())
+            OkButton.Post(() =>
             {
-                // On overlap the divider shrinks to a fifth of the height, 480 pixels on a
-                // 2400-pixel screen, which pulls the OK button clear of the messages.
-                HostDivider.LayoutParameters.Height = (int)DeviceDisplay.MainDisplayInfo.Height / 5;
-            }
+                if (CycleMinimumLength.GetY() + CycleMinimumLength.Height > OkButton.GetY())
+                {
+                    // On overlap the divider shrinks to a fifth of the height, 480 pixels on a
+                    // 2400-pixel screen, which pulls the OK button clear of the messages.
+                    HostDivider.LayoutParameters.Height = (int)DeviceDisplay.MainDisplayInfo.Height / 5;
+                    HostDivider.RequestLayout();
+                }
+            });
         }
 
         public object BinderInstance { get; set; }
