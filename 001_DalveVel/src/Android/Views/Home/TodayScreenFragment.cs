@@ -265,9 +265,9 @@ namespace DalveVel.Android.Views.Home
 
         private void AdjustForCycleIconLayout()
         {
-            // This uses the measured width, which is 0 before the first layout, so the max width
-            // becomes 0 then.
-            var width = CycleWheelIconImageView.Width * .25;
+            // This uses the wheel's side, which LayoutContainer sets to half the screen height,
+            // so the max width does not depend on the icon view's own current width.
+            var width = Context.Resources.DisplayMetrics.HeightPixels / 2 * .25;
             CycleWheelCaption.TextSize = 26;
             CycleWheelIconImageView.SetMaxWidth((int)width);
             CycleWheelCaption.SetLines(2);
