@@ -45,14 +45,14 @@ namespace DalveVel.Android.Views
             if (newConfig.Orientation == global::Android.Content.Res.Orientation.Landscape)
             {
                 Window.AddFlags(global::Android.Views.WindowManagerFlags.Fullscreen);
-                ActionBar.Hide();
+                SupportActionBar.Hide();
                 return;
             }
 
             if (newConfig.Orientation == global::Android.Content.Res.Orientation.Portrait)
             {
                 Window.ClearFlags(global::Android.Views.WindowManagerFlags.Fullscreen);
-                ActionBar.Show();
+                SupportActionBar.Show();
             }
         }
     }
