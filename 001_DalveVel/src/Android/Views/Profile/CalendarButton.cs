@@ -42,14 +42,25 @@ namespace DalveVel.Android.Views.Profile
             dayNumber = -1;
         }
 
+        protected override void OnDraw(Canvas canvas)
+        {
+            onDraw(canvas);
+        }
+
         protected void onDraw(Canvas canvas)
         {
             base.OnDraw(canvas);
             this.canvas = canvas;
             if (dayNumber != -1)
             {
-                setText(dayNumber);
+                // Drawn here directly: setText invalidates, which would start another draw.
+                drawTextCentred(canvas, textPaint, dayNumber.ToString(), viewSize / 2, viewSize / 2);
             }
+        }
+
+        protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+        {
+            onMeasure(widthMeasureSpec, heightMeasureSpec);
         }
 
         protected void onMeasure(int widthMeasureSpec, int heightMeasureSpec)
@@ -66,8 +77,11 @@ namespace DalveVel.Android.Views.Profile
         public void setText(string text)
         {
             // Draws at the cell centre and uses the canvas stored by an earlier draw pass, so it
-            // needs one to have happened.
-            drawTextCentred(canvas, textPaint, text, viewSize / 2, viewSize / 2);
+            // draws only once one has happened.
+            if (canvas != null)
+            {
+                drawTextCentred(canvas, textPaint, text, viewSize / 2, viewSize / 2);
+            }
             Invalidate();
         }
 
@@ -86,7 +100,7 @@ namespace DalveVel.Android.Views.Profile
 
         public void setTextColor(int color)
         {
-            textPaint.Color = Color.DodgerBlue;
+            textPaint.Color = new Color(color);
             Invalidate();
         }
 
