@@ -168,11 +168,14 @@ namespace DalveVel.Android.Views.Profile
 			var indexPath = GetItem(position);
 			if (holder is DayCellViewHolder dayCell)
 			{
-				// Only (int, int) matches, so blank slots keep whatever DataContext they had
-				// before.
+				// Only (int, int) matches, so blank slots get no DataContext.
 				if (indexPath is (int vmIndex, int dataIndex))
 				{
 					dayCell.DataContext = GetDataItemAt((vmIndex, dataIndex));
+				}
+				else
+				{
+					dayCell.DataContext = null;
 				}
 			}
 			else if (holder is MonthHeaderViewHolder monthHeader)
@@ -231,7 +234,7 @@ namespace DalveVel.Android.Views.Profile
 
 				if (tuple.Item2 == null)
 				{
-					if (GetItem(position - 1) is ValueTuple<int?, int?> tuple2 && tuple2.Item1 == null)
+					if (GetItem(position - 1) is ValueTuple<int?, int?> tuple2 && tuple2.Item1 == null && tuple2.Item2 != null)
 					{
 						var index = tuple2.Item2.Value;
 						int? gap = 7 - index;
