@@ -79,11 +79,14 @@ namespace DalveVel.Android.Views.Reader
 
         /// <summary>
         /// Passes only the first grant result on and ignores requestCode and permissions. An empty
-        /// grantResults array would throw IndexOutOfRangeException.
+        /// grantResults array (an interrupted request) is not passed on.
         /// </summary>
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
         {
-            Mvx.IoCProvider.Resolve<IPermissions>().OnRequestPermissionsResult((int)grantResults[0], null);
+            if (grantResults != null && grantResults.Length > 0)
+            {
+                Mvx.IoCProvider.Resolve<IPermissions>().OnRequestPermissionsResult((int)grantResults[0], null);
+            }
         }
 
         protected override int LayoutResource => Resource.Layout.setupview;
