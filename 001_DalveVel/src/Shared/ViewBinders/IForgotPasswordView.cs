@@ -15,6 +15,6 @@ namespace DalveVel.Shared.ViewBinders
         TextView ForgotPassword2 { get; }
         Button ResendLink { get; }
         ButtonEx ResetPassword { get; }
-        Toolbar Toolbar { get; }
+        AndroidX.AppCompat.Widget.Toolbar Toolbar { get; }
     }
 }
