@@ -12,6 +12,6 @@ namespace DalveVel.Shared.ViewBinders
         Button HowToUseVideo { get; }
         Button DownloadLeaflet { get; }
         TextView FileSize { get; }
-        Toolbar Toolbar { get; }
+        AndroidX.AppCompat.Widget.Toolbar Toolbar { get; }
     }
 }
