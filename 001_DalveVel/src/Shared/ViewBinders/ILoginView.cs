@@ -18,6 +18,6 @@ namespace DalveVel.Shared.ViewBinders
         TextView PasswordError { get; }
         ButtonEx SignIn { get; }
         Button ForgotPassword { get; }
-        Toolbar Toolbar { get; }
+        AndroidX.AppCompat.Widget.Toolbar Toolbar { get; }
     }
 }
