@@ -212,9 +212,10 @@ namespace DalveVel.Core.Helpers
                 catch (System.Exception excp)
                 {
                     _analyticsService.Error(excp);
-                    // Only the user transaction is rolled back here; the system transaction is
-                    // left open, because returning false skips its commit.
+                    // Both transactions are rolled back here, because returning false skips the
+                    // system commit.
                     UserDataConnection.Rollback();
+                    SystemDataConnection.Rollback();
                     return false;
                 }
 
