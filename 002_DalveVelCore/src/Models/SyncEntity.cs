@@ -21,7 +21,7 @@ namespace DalveVel.Core.Models
 
         public SyncEntity()
         {
-            Id = new Guid().ToString();
+            Id = Guid.NewGuid().ToString();
         }
 
         public SyncEntity(string recordId)
