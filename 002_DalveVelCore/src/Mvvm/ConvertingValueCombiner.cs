@@ -50,9 +50,9 @@ namespace DalveVel.Core.Mvvm
             // With one step, secondary is null; without a converter, "XX" is then replaced by the
             // empty string. Example: "XX of 5" with 3 gives "3 of 5".
             if (_converter != null)
-                value = primary.ToString().Replace("XX", (string)_converter.Convert(secondary, typeof(string), null, CultureInfo.CurrentCulture));
+                value = (primary?.ToString() ?? string.Empty).Replace("XX", (string)_converter.Convert(secondary, typeof(string), null, CultureInfo.CurrentCulture));
             else
-                value = primary.ToString().Replace("XX", (string)secondary);
+                value = (primary?.ToString() ?? string.Empty).Replace("XX", secondary?.ToString());
 
             return true;
 
