@@ -26,7 +26,7 @@ namespace DalveVel.Core.Mvvm
             this MvxFluentBindingDescription<TTarget, TSource> binding, BooleanColorConverter booleanColorConverter,
             string converterName, params object[] converterParameters) where TTarget : class
         {
-            var result = binding.WithConversion(booleanColorConverter, converterName, converterParameters);
+            var result = binding.WithConversion(booleanColorConverter, (object)converterParameters);
             return result;
         }
     }
