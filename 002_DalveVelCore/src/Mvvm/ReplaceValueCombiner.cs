@@ -35,7 +35,7 @@ namespace DalveVel.Core.Mvvm
             else if (steps.Count() == 2)
             {
                 sourceValue = steps.FirstOrDefault()?.GetValue();
-                if (sourceValue == MvxBindingConstant.UnsetValue)
+                if (sourceValue == null || sourceValue == MvxBindingConstant.UnsetValue)
                     return base.TryGetValue(steps, out value);
 
                 // The value is stored on the combiner, so a later one-step call reuses this text.
@@ -50,7 +50,7 @@ namespace DalveVel.Core.Mvvm
             // propagates.
             try
             {
-                string replacementValue = replaceValue.ToString();
+                string replacementValue = replaceValue?.ToString();
                 value = SourceString.Replace(MatchString, replacementValue);
             }
             catch (System.InvalidCastException)
