@@ -304,7 +304,7 @@ namespace DalveVel.Core.Services.API
                 {
                     // A generic email sent alert
                     await _alertService.Show(CoreText.CT_Alert_EmailSendConfirmation_Title, CoreText.CT_Alert_EmailSendConfirmation_Caption, CoreText.CT_Alert_Common_Close_Button, "", false, false).ConfigureAwait(false);
-                    return false;
+                    return true;
                 }
                 return !result.Status.IsError;
             }
