@@ -1952,11 +1952,11 @@ namespace DalveVel.Core.Services.Algorithm
                 SymptomRecord symptomRecord = null;
                 if (dayNo >= CurrentCycleSummary.StartDayNo)
                 {
-                    // The && binds tighter than ||, so any NotPregnant record in the list matches
-                    // regardless of its day. The last match in list order decides.
+                    // Only positive or NotPregnant records from the cycle start up to the day
+                    // match. The last match in list order decides.
                     symptomRecord = _symptomRecords.LastOrDefault(s => s.DayNo >= CurrentCycleSummary.StartDayNo
-                                                                       && s.DayNo <= dayNo && s.Pregnant?.Equals((int)SymptomRecordPregnancyTypesEnum.PositiveIndication) == true ||
-                                                                      s.Pregnant?.Equals((int)SymptomRecordPregnancyTypesEnum.NotPregnant) == true);
+                                                                       && s.DayNo <= dayNo && (s.Pregnant?.Equals((int)SymptomRecordPregnancyTypesEnum.PositiveIndication) == true ||
+                                                                      s.Pregnant?.Equals((int)SymptomRecordPregnancyTypesEnum.NotPregnant) == true));
 
                 }
                 else
@@ -1966,8 +1966,8 @@ namespace DalveVel.Core.Services.Algorithm
                     if (cycleSummaryRecordForDate != null)
                     {
                         symptomRecord = GetSymptomRecordsForCycle(cycleSummaryRecordForDate).LastOrDefault(
-                            s => s.DayNo <= dayNo && s.Pregnant?.Equals((int) SymptomRecordPregnancyTypesEnum.PositiveIndication) == true ||
-                                 s.Pregnant?.Equals((int) SymptomRecordPregnancyTypesEnum.NotPregnant) == true);
+                            s => s.DayNo <= dayNo && (s.Pregnant?.Equals((int) SymptomRecordPregnancyTypesEnum.PositiveIndication) == true ||
+                                 s.Pregnant?.Equals((int) SymptomRecordPregnancyTypesEnum.NotPregnant) == true));
                     }
                 }
 
@@ -2320,10 +2320,10 @@ namespace DalveVel.Core.Services.Algorithm
                         .ConvertDateToDayNumber();
             }
 
-            // For example, a table value of 8 gives StartDate - 5. That falls before the first
-            // test day, so the check below moves the end to FirstTestDayNo + 1.
+            // Testing ends the day before the luteal phase, taken as the last 13 days of the
+            // predicted cycle. For example, a predicted length of 28 gives StartDate + 14.
             prospectiveSummary.TestingEndDayNo = prospectiveSummary.StartDate
-                .AddDays((double) (_testingDays[cycleLength] - 13)).ConvertDateToDayNumber();
+                .AddDays((double) (prospectiveSummary.PredictedCycleLength - 13 - 1)).ConvertDateToDayNumber();
 
             // Keeps the testing window at least two days long and never inverted.
             if (prospectiveSummary.TestingEndDayNo < prospectiveSummary.FirstTestDayNo)
