@@ -35,10 +35,10 @@ namespace DalveVel.Core.Services.Algorithm
 
         internal static int GetTimeFromDayNumber(this int startDayNo)
         {
-            // The AddDays result is discarded, so the input comes back unchanged.
-            EpochUTC.AddDays(startDayNo);
+            // Returns the start of the given day as seconds since 1970.
+            DateTime date = EpochUTC.AddDays(startDayNo);
 
-            return startDayNo;
+            return date.ConvertDateTimeToNumber();
         }
         public static DateTime GetDateFromDayNumber(this int startDayNo)
         {
