@@ -284,13 +284,13 @@ namespace DalveVel.Core.Services.Bluetooth
         }
 
         /// <summary>
-        /// Requires CurrentUser to be non-null, because the lookup reads CurrentUser.UserId before
-        /// IsLoggedIn is checked.
+        /// Returns false when CurrentUser is null, before the lookup reads CurrentUser.UserId.
         /// </summary>
         private bool ShouldScan()
         {
             // without a holder chosen or without being logged in, do not attempt a connection
-            if (_algorithmDataProvider.GetDeviceRecord(d => d.IsActive && d.UserId == _loginAssistant.CurrentUser.UserId) != null
+            if (_loginAssistant.CurrentUser != null
+                && _algorithmDataProvider.GetDeviceRecord(d => d.IsActive && d.UserId == _loginAssistant.CurrentUser.UserId) != null
                 && _loginAssistant.IsLoggedIn)
             {
                 return true;
