@@ -20,7 +20,7 @@ namespace DalveVel.Core.Services.Bluetooth.TestCases
         public override Task Execute()
         {
             _messenger.Publish(new BluetoothStatusMessage(this) { Status = Status, SubStatus = SubStatus });
-            return null;
+            return Task.CompletedTask;
         }
     }
 }
