@@ -68,7 +68,7 @@ namespace DalveVel.Core.Services.Notifications
             var notifications = NotificationRecord;
 
             DayRecord day = _algortithmService.GetDayRecords()
-                .FirstOrDefault(x => x.IsTestDay);
+                .FirstOrDefault(x => x.IsTestDay && x.Date >= SystemDate.Now.Date);
 
             // With no test day there is no date to schedule against, so any existing reminders are
             // left as they are.
