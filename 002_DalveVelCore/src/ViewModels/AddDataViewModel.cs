@@ -168,7 +168,7 @@ namespace DalveVel.Core.ViewModels
 			var currentCycleSummary = AlgorithmService.CurrentCycleSummary;
 			// With no current cycle, every date counts as before the cycle start.
 			if (currentCycleSummary == null) return true;
-			return currentCycleSummary.StartDate < date;
+			return date < currentCycleSummary.StartDate;
 		}
 
 		public override void SetData(int monthIndex, int dayIndex)
@@ -269,7 +269,7 @@ namespace DalveVel.Core.ViewModels
 				{
 					// With no stored record for today, the current record is used only if it is
 					// the one for today.
-					if (DayRecord.RelativeToToday == RelativeToTodayEnum.On)
+					if (DayRecord != null && DayRecord.RelativeToToday == RelativeToTodayEnum.On)
 					{
 						Data.Add(today, DayRecord);
 					}
