@@ -56,7 +56,7 @@ namespace DalveVel.Core.ViewModels.Base
 
 		void ISubscribable.Unsubscribe()
         {
-            base.Subscribe();
+            base.Unsubscribe();
         }
 
         protected virtual void SetupUrl()
