@@ -190,8 +190,7 @@ namespace DalveVel.Core.ViewModels
 			set
 			{
 				// Matching is checked again on every edit of the repeat field. Editing Password
-				// alone does not run this check, so the state can stay stale until the repeat
-				// field changes.
+				// also runs this check once the repeat field has a value.
 				SetProperty(ref _repeatPassword, value);
 				ValidateRepeatPasswordCommand.Execute();
 			}
@@ -268,6 +267,10 @@ namespace DalveVel.Core.ViewModels
 			if (whichProperty == "Password")
 			{
 				PasswordStrength = _passwordStrengthCalculator.GetPasswordStrength(Password, Email);
+				if (!string.IsNullOrEmpty(RepeatPassword))
+				{
+					ValidateRepeatPasswordTask();
+				}
 			}
 
 			return base.RaisePropertyChanged(whichProperty);
