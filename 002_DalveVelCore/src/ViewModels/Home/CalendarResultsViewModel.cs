@@ -400,6 +400,7 @@ namespace DalveVel.Core.ViewModels.Home
                     var dayRecordModel = dataItem.DataModel;
                     if (dayRecordModel == null)
                     {
+                        TagViewModel.ShouldShowTestResult = false;
                         return;
                     }
                     // Only a valid reading (High, Peak or Low) shows the test result. Error and
@@ -485,7 +486,7 @@ namespace DalveVel.Core.ViewModels.Home
                                 Date = dataItem.Date
                             };
                         }
-                        else { return; }
+                        else { break; }
                     }
                     var summary = AlgorithmService.GetCycleSummaryForDate(dayRecordModel.Date);
                     // The cycle day is shown only when the day number is after the default date's
