@@ -87,10 +87,10 @@ namespace DalveVel.Core.ViewModels.Home
                             int addPastCycleDay = 0;
                             // A cycle that has run past its predicted length is stretched to
                             // today. Example: started 30 days ago with a predicted length of 28
-                            // gives 2 extra days, so 30 segments.
-                            if (predictedEndCycle < SystemDate.Now)
+                            // gives 3 extra days, so 31 segments, the last one being today.
+                            if (predictedEndCycle.Date <= SystemDate.Now.Date)
                             {
-                                addPastCycleDay = (SystemDate.Now - predictedEndCycle).Days;
+                                addPastCycleDay = (SystemDate.Now.Date - predictedEndCycle.Date).Days + 1;
                             }
 
                             for (int i = 0; i < cycle.PredictedCycleLength + addPastCycleDay; i++)
