@@ -209,12 +209,12 @@ namespace DalveVel.Core.ViewModels.Home
 		protected virtual bool GetShowCycleDaysEntry() => CustomCycleLengthSelected;
 
 		/// <summary>
-		/// Valid when the default is selected or at least 6 days are entered; the argument is not
-		/// used.
+		/// Valid when the default is selected and known, or at least 6 days are entered; the
+		/// argument is not used.
 		/// </summary>
 		private void ValidateCycleLengthTask(bool isCustomSelected = false)
 		{
-			CycleLengthState = DefaultCycleLengthSelected || (CycleDays >= 6)
+			CycleLengthState = (DefaultCycleLengthSelected ? _defaultCycleLength > 0 : CycleDays >= 6)
 							 ? VisualStateEnum.Correct
 							 : VisualStateEnum.Error;
 		}
@@ -286,6 +286,7 @@ namespace DalveVel.Core.ViewModels.Home
 					CycleVarianceMoreThan5 = exceeds5days;
 					FirstTestDate = userSelectedCycleSummary.FirstTestDate;
 					_defaultCycleLength = cycleSummaryRecord.PredictedCycleLength;
+					ValidateCycleLengthTask();
 				}
 				else
 				{
