@@ -68,9 +68,9 @@ namespace DalveVel.Core.ViewModels.Home
 
 		public string DayLabel
 		{
-			// Every "--" is removed from the label; a label that was never set is null and throws
+			// Every "--" is removed from the label; a label that was never set reads as null
 			// here.
-			get => _dayLabel.Replace("--","");
+			get => _dayLabel?.Replace("--","");
 			set => SetProperty(ref _dayLabel, value);
 		}
 
