@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DalveVel.Core.Messages;
+using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;
@@ -20,6 +21,7 @@ namespace DalveVel.Core.ViewModels.Home
 
         public ResultsPagingViewModel(IMvxLogProvider logProvider, IMvxNavigationService navigationService) : base(logProvider, navigationService)
         {
+            _messenger = Mvx.IoCProvider.Resolve<IMvxMessenger>();
         }
 
         public IMvxViewModel CurrentViewModel { get; set; }
