@@ -56,15 +56,15 @@ namespace DalveVel.Core.ViewModels.Menu
         public DateTime DayTimePicker
         {
             get { return _dayTimePicker; }
-            // Changing the time saves the reminder as active whatever DaySwitch shows. The switch
-            // field itself is not changed.
-            set { SetProperty(ref _dayTimePicker, value); SetNotificationDayRecord(true, _dayMessage, value.TimeOfDay); }
+            // Changing the time saves the reminder with the active state that DaySwitch shows.
+            // The switch field itself is not changed.
+            set { SetProperty(ref _dayTimePicker, value); SetNotificationDayRecord(_daySwitch, _dayMessage, value.TimeOfDay); }
         }
 
         public DateTime DayBeforeTimePicker
         {
             get { return _dayBeforeTimePicker; }
-            set { SetProperty(ref _dayBeforeTimePicker, value); SetNotificationDayBeforeRecord(true, _dayBeforeMessage, value.TimeOfDay); }
+            set { SetProperty(ref _dayBeforeTimePicker, value); SetNotificationDayBeforeRecord(_dayBeforeSwitch, _dayBeforeMessage, value.TimeOfDay); }
         }
         public string DayMessage
         {
@@ -74,7 +74,7 @@ namespace DalveVel.Core.ViewModels.Menu
             set
             {
                 SetProperty(ref _dayMessage, value);
-                SetNotificationDayRecord(true, value, _dayTimePicker.TimeOfDay);
+                SetNotificationDayRecord(_daySwitch, value, _dayTimePicker.TimeOfDay);
             }
         }
         public string DayBeforeMessage
@@ -83,7 +83,7 @@ namespace DalveVel.Core.ViewModels.Menu
             set
             {
                 SetProperty(ref _dayBeforeMessage, value);
-                SetNotificationDayBeforeRecord(true, value, _dayBeforeTimePicker.TimeOfDay);
+                SetNotificationDayBeforeRecord(_dayBeforeSwitch, value, _dayBeforeTimePicker.TimeOfDay);
             }
         }
         public bool DaySwitch
@@ -134,7 +134,11 @@ namespace DalveVel.Core.ViewModels.Menu
             var noteRec = _notificationService.NotificationRecord;
             // When nothing is stored, the new empty record is kept.
             if (noteRec != null)
+            {
                 notificationRecord = noteRec;
+                _dayTimePicker = _dayTimePicker.Date + notificationRecord.TestDayTime;
+                _dayBeforeTimePicker = _dayBeforeTimePicker.Date + notificationRecord.TestDayBeforeTime;
+            }
 
             _daySwitch = notificationRecord.TestDayActive;
             // A null stored message falls back to the localised default text.
