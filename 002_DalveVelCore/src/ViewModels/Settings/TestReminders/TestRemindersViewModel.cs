@@ -300,12 +300,12 @@ namespace DalveVel.Core.ViewModels.Settings.TestReminders
             _notificationService.NotificationRecord = _notificationRecord;
         }
 
-        public override void ViewAppearing()
+        public override async void ViewAppearing()
         {
             base.ViewAppeared();
 
-            // This is not awaited, so the check below can still see the old permission value.
-            GetCurrentAlertPermissionsCommand.ExecuteAsync(null);
+            // The current permission is read before the check below uses it.
+            await GetCurrentAlertPermissionsCommand.ExecuteAsync(null);
 
             if (!_notificationPermissionGranted)
             {
