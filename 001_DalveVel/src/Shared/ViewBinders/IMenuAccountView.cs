@@ -16,7 +16,7 @@ namespace DalveVel.Shared.ViewBinders
         LinearLayout PasswordView { get; }
         TextView Password { get; }
         Button SignOut { get; }
-        Toolbar Toolbar { get; }
+        AndroidX.AppCompat.Widget.Toolbar Toolbar { get; }
         Button DeleteAccount { get; }
     }
 }

@@ -11,6 +11,6 @@ namespace DalveVel.Shared.ViewBinders
     {
         Button TermsAndConditions { get; }
         Button PrivacyPolicy { get; }
-        Toolbar Toolbar { get; }
+        AndroidX.AppCompat.Widget.Toolbar Toolbar { get; }
     }
 }

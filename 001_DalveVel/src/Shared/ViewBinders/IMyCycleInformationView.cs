@@ -17,6 +17,6 @@ namespace DalveVel.Shared.ViewBinders
         TextView LastPeriodCaption { get; }
         TextView CurrentCycleCaption { get; }
         TextView CycleLengthNotice { get; }
-        Toolbar Toolbar { get; }
+        AndroidX.AppCompat.Widget.Toolbar Toolbar { get; }
     }
 }

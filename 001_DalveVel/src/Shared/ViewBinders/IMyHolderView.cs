@@ -17,6 +17,6 @@ namespace DalveVel.Shared.ViewBinders
         TextView IconLabel { get; }
         TextView SyncBeforeConnecting { get; }
         TextView DisconnectWarningLabel { get; }
-        Toolbar Toolbar { get; }
+        AndroidX.AppCompat.Widget.Toolbar Toolbar { get; }
     }
 }

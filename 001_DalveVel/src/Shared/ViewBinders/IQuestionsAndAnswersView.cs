@@ -12,6 +12,6 @@ namespace DalveVel.Shared.ViewBinders
         Button AboutApp { get; }
         Button AboutConnecting { get; }
         Button OtherQandA { get; }
-        Toolbar Toolbar { get; }
+        AndroidX.AppCompat.Widget.Toolbar Toolbar { get; }
     }
 }

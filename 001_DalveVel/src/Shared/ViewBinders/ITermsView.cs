@@ -22,6 +22,6 @@ namespace DalveVel.Shared.ViewBinders
         Button TermsAndConditions { get; }
         Button PrivacyPolicy { get; }
         TextView TermsDetails { get; }
-        Toolbar Toolbar { get; }
+        AndroidX.AppCompat.Widget.Toolbar Toolbar { get; }
     }
 }
