@@ -30,6 +30,17 @@ namespace DalveVel.Tests
         }
 
         [Fact]
+        public void Create_account_asks_for_the_repeat_again_when_the_password_changes()
+        {
+            using var phone = new JobsDevice();
+            phone.Do("dialog Yes", "tap CreateAccountButton", $"type EmailAddress {phone.Email}", $"type Password {JobsDevice.Password}", $"type RepeatPassword {JobsDevice.Password}");
+            phone.Shows("CreateAccount: Button");
+            phone.Do("type Password Kettle-Harbour-Violet-43");
+            phone.Shows("Passwords do not match");
+            phone.ShowsNot("CreateAccount: Button");
+        }
+
+        [Fact]
         public void Sign_in_fails_with_a_wrong_password_then_succeeds()
         {
             using var phone = new JobsDevice();
