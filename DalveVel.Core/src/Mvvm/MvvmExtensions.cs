@@ -13,9 +13,7 @@ namespace DalveVel.Core.Mvvm
         public static MvxFluentBindingDescription<TTarget, TSource> Add<TTarget, TSource>(
             this MvxFluentBindingDescription<TTarget, TSource> binding, params Expression<System.Func<TSource, object>>[] properties) where TTarget : class
         {
-            var combiner = new MvxAddValueCombiner();
-            var result = binding.ByCombining(combiner, properties);
-            return result;
+            return binding.ByCombining(new MvxAddValueCombiner(), properties);
         }
 
         /// <summary>
@@ -26,8 +24,7 @@ namespace DalveVel.Core.Mvvm
             this MvxFluentBindingDescription<TTarget, TSource> binding, BooleanColorConverter booleanColorConverter,
             string converterName, params object[] converterParameters) where TTarget : class
         {
-            var result = binding.WithConversion(booleanColorConverter, (object)converterParameters);
-            return result;
+            return binding.WithConversion(booleanColorConverter, converterParameters);
         }
     }
 }

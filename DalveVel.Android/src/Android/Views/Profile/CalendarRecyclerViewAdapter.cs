@@ -236,9 +236,7 @@ namespace DalveVel.Android.Views.Profile
 				{
 					if (GetItem(position - 1) is ValueTuple<int?, int?> tuple2 && tuple2.Item1 == null && tuple2.Item2 != null)
 					{
-						var index = tuple2.Item2.Value;
-						int? gap = 7 - index;
-						return gap.Value;
+						return 7 - tuple2.Item2.Value;
 					}
 					else
 					{
