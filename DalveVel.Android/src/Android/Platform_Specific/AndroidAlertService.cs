@@ -78,11 +78,11 @@ public class AndroidAlertService : IAlertService
 
             var ad = builder.Show();
             var okBtn = ad.GetButton((int)DialogButtonType.Positive);
-            var circleBtn = ad.GetButton((int)DialogButtonType.Negative);
+            var negativeBtn = ad.GetButton((int)DialogButtonType.Negative);
             // Tags, hints and content descriptions are set so each button can be found by a fixed
             // name.
             SetButtonTags(okBtn, "button1");
-            SetButtonTags(circleBtn, "button2");
+            SetButtonTags(negativeBtn, "button2");
             okBtn.SetTextColor(Color.ParseColor("#009FDF"));
         });
         Mvx.IoCProvider.Resolve<IMvxMainThreadAsyncDispatcher>().ExecuteOnMainThreadAsync(uiAction);
@@ -113,13 +113,13 @@ public class AndroidAlertService : IAlertService
             var ad = builder.Show();
             builder.Dispose();
             var okBtn = ad.GetButton((int)DialogButtonType.Positive);
-            var circleBtn = ad.GetButton((int)DialogButtonType.Negative);
+            var negativeBtn = ad.GetButton((int)DialogButtonType.Negative);
             SetButtonTags(okBtn, "button1");
-            SetButtonTags(circleBtn, "button2");
+            SetButtonTags(negativeBtn, "button2");
             okBtn.SetTextColor(Color.ParseColor("#009FDF"));
             // GetButton returns null for a button that was never added. SetButtonTags checks for
             // null, but these SetTextColor calls do not.
-            circleBtn.SetTextColor(Color.ParseColor("#009FDF"));
+            negativeBtn.SetTextColor(Color.ParseColor("#009FDF"));
             ad.SetCanceledOnTouchOutside(canceledOnTouchOutside);
         });
         Mvx.IoCProvider.Resolve<IMvxMainThreadAsyncDispatcher>().ExecuteOnMainThreadAsync(uiAction);
@@ -231,7 +231,7 @@ public class AndroidAlertService : IAlertService
 
             var ad = builder.Show();
             var okBtn = ad.GetButton((int)DialogButtonType.Positive);
-            var circleBtn = ad.GetButton((int)DialogButtonType.Negative);
+            var negativeBtn = ad.GetButton((int)DialogButtonType.Negative);
             var neutralBtn = ad.GetButton((int)DialogButtonType.Neutral);
 
             // Tags follow the order of the titles: with 2 titles, Negative (index 1) is button1
@@ -239,12 +239,12 @@ public class AndroidAlertService : IAlertService
             if (confirmTitles.Length == 3)
             {
                 SetButtonTags(okBtn, "button1");
-                SetButtonTags(circleBtn, "button2");
+                SetButtonTags(negativeBtn, "button2");
                 SetButtonTags(neutralBtn, "button3");
             }
             else if (confirmTitles.Length == 2)
             {
-                SetButtonTags(circleBtn, "button1");
+                SetButtonTags(negativeBtn, "button1");
                 SetButtonTags(neutralBtn, "button2");
             }
             else if (confirmTitles.Length == 1)
