@@ -25,7 +25,6 @@ namespace Android.App
     {
         Window _window;
         LayoutInflater _inflater;
-        readonly ActionBar _actionBar = new ActionBar();
         internal readonly List<Action> PendingResults = new List<Action>();
 
         public Activity() : base(Application.Context) { }
@@ -40,7 +39,6 @@ namespace Android.App
         }
         internal virtual void ApplyTitle(string title) { }
         public Window Window => _window ??= new Window(this);
-        public ActionBar ActionBar => _actionBar;
         public View CurrentFocus => Window.CurrentFocus;
         public LayoutInflater LayoutInflater => _inflater ??= LayoutInflater.From(this);
         public bool IsFinishing { get; internal set; }
@@ -103,13 +101,6 @@ namespace Android.App
             OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Permission.Granted).ToArray());
 
         public override string ToString() => GetType().Name;
-    }
-
-    public class ActionBar : Java.Lang.Object
-    {
-        public bool IsShowing { get; private set; } = true;
-        public void Hide() => IsShowing = false;
-        public void Show() => IsShowing = true;
     }
 
     public class Dialog : Java.Lang.Object, IDialogInterface
