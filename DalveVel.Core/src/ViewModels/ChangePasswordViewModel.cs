@@ -357,6 +357,10 @@ namespace DalveVel.Core.ViewModels
             if(whichProperty == nameof(NewPassword))
             {
                 PasswordStrength = _passwordStrengthCalculator.GetPasswordStrength(NewPassword);    
+                if (!string.IsNullOrEmpty(RepeatNewPassword))
+                {
+                    ValidateRepeatPasswordTask();
+                }
             }
 
             return base.RaisePropertyChanged(whichProperty);
