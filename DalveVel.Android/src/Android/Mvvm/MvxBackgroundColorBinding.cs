@@ -31,6 +31,8 @@ namespace DalveVel.Android.Mvvm
                 }
                 return;
             }
+            if (!(value is global::Android.Graphics.Color))
+                return;
             var color2 = (global::Android.Graphics.Color)value;
             if (_view is global::Android.Views.View)
             {
