@@ -31,18 +31,6 @@ namespace DalveVel.Android.Mvvm
                 }
                 return;
             }
-            if (!(value is global::Android.Graphics.Color))
-                return;
-            var color2 = (global::Android.Graphics.Color)value;
-            if (_view is global::Android.Views.View)
-            {
-                (_view as global::Android.Views.View).SetBackgroundColor(color2);
-                return;
-            }
-            if (_view is global::Android.App.Activity)
-            {
-                (_view as global::Android.App.Activity).Window.DecorView.SetBackgroundColor(color2);
-            }
         }
 
         protected override void SetValueImpl(object target, object value)

@@ -32,18 +32,6 @@ namespace DalveVel.Android.Mvvm
                 }
                 return;
             }
-            if (!(value is global::Android.Graphics.Color))
-                return;
-            var color2 = (global::Android.Graphics.Color)value;
-            if (_view is TextView)
-            {
-                (_view as TextView).SetTextColor(color2);
-                return;
-            }
-            if (_view is Button)
-            {
-                (_view as Button).SetTextColor(color2);
-            }
         }
 
         protected override void SetValueImpl(object target, object value)
