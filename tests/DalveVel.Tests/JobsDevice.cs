@@ -170,6 +170,9 @@ namespace DalveVel.Tests
             WaitFor("Next: Button \"Start using the App\"\n");
             Do("tap Next");
             Shows("RootView");
+            // On a test day, from noon on, the app reminds the user to take the test; the user closes the reminder.
+            if (Screen.Contains("Text \"Test day!\"", StringComparison.Ordinal))
+                Do("dialog OK");
         }
 
         /// <summary>A new user up to the home screen.</summary>
